@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CS.Common;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using Runtime.Common;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace

@@ -13,7 +13,6 @@ using System.Linq;
 using CS;
 using CS.Common;
 using CS.GUI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -684,7 +683,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
             return default;
         }
         
-        return raycaster.Raycast(CursorLocked, raycastRange, out customClickableHit);
+        return raycaster.Raycast(CursorLocked, raycastRange, out customClickableHit, lookAtCustomOutlineClickable: true);
     }
 
     public Clickable Raycast(out Vector3 hitPoint, float raycastRange)

@@ -8,7 +8,6 @@
  * methods use.
  */
 using UnityEngine;
-using UnityEngine.Events;
 using System;
 using CS.GUI;
 using MelteNix.Kitchen.Models;
@@ -16,7 +15,6 @@ using MelteNix.Kitchen.Interactive;
 using MelteNix.Models;
 using WIUtils;
 using System.Collections.Generic;
-using CS.Rutines;
 using CS.CookingSchool;
 using CS.Skills;
 

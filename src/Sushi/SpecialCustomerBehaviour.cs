@@ -9,10 +9,7 @@
  * signals the owner once, and Deinit releases the slot and any unfinished order.
  */
 using System;
-using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using JetBrains.Annotations;
-using Rewired;
 using Sushi.Configuration;
 using UnityEngine;
 using LanleTix;

@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Assertions;
 using LanleTix;
 
 namespace Sushi

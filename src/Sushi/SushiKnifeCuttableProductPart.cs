@@ -6,7 +6,6 @@
  * cut. For a fast cut, the owner's SushiCutContextSetupHolder is first told which product to cut.
  * While the part is hovered, Update shows the click hint for each mode that is available.
  */
-using Configuration;
 using WIUtils;
 
 namespace Sushi

@@ -300,6 +300,7 @@ namespace Sushi
             Game.SaveLoadManager.RegisterToSaveAsUnique(this);
             updateRoutine = Game.Coroutines.StartCoroutine(UpdateRoutine());
             Initialized = true;
+            initialized?.Invoke();
         }
 
         /// <summary>

@@ -1,0 +1,17 @@
+/*
+ * ForEach over any sequence.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace CS.Common
+{
+    public static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+                action(item);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/*
+ * Shakes the camera it sits on.
+ */
+using UnityEngine;
+
+public class CameraShaking : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/*
+ * A clickable that only draws a custom outline; it is never the main hover target.
+ */
+public class CustomOutline : Clickable
+{
+}

@@ -1,0 +1,6 @@
+/*
+ * Makes an object on the Default layer clickable.
+ */
+public class EmptyClickable : Clickable
+{
+}

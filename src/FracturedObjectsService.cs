@@ -1,0 +1,6 @@
+/*
+ * The kitchen service for broken objects; it has no work of its own beyond the service hooks.
+ */
+public class FracturedObjectsService : KitchenService, IFracturedObjectsService
+{
+}

@@ -1,0 +1,6 @@
+/*
+ * The kitchen service for broken objects.
+ */
+public interface IFracturedObjectsService : IKitchenService, Initialization.IInitializable
+{
+}

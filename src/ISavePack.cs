@@ -1,0 +1,16 @@
+/*
+ * A serializable save record. BinaryData hands over an optional binary payload under an id, and
+ * DeserializeBinary receives every payload of the save before AfterLoad re-applies the state.
+ */
+using System.Collections.Generic;
+
+public interface ISavePack
+{
+    void AfterLoad();
+
+    void BeforeSave();
+
+    bool BinaryData(out int id, out byte[] data);
+
+    void DeserializeBinary(Dictionary<int, byte[]> data);
+}

@@ -1,0 +1,6 @@
+/*
+ * The kitchen service for tools.
+ */
+public interface IToolsService : IKitchenService, Initialization.IInitializable
+{
+}

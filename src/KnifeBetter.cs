@@ -1,0 +1,6 @@
+/*
+ * The knife that cuts sushi products.
+ */
+public class KnifeBetter : MelteNix.Kitchen.Interactive.Tool
+{
+}

@@ -1,0 +1,9 @@
+/*
+ * A movable kitchen product.
+ */
+namespace MelteNix.Kitchen.Interactive
+{
+    public class Product : Movable
+    {
+    }
+}

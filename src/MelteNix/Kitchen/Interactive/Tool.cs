@@ -1,0 +1,9 @@
+/*
+ * A movable kitchen tool.
+ */
+namespace MelteNix.Kitchen.Interactive
+{
+    public class Tool : Movable
+    {
+    }
+}

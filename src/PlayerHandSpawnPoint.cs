@@ -1,0 +1,24 @@
+/*
+ * The player's hand. OnChangePlayerHandMovable is raised with true when a movable is taken into the
+ * hand and with false when it leaves the hand.
+ */
+using System;
+
+public class PlayerHandSpawnPoint : SpawnPoint
+{
+    public event Action<IMovable, bool> OnChangePlayerHandMovable;
+
+    public override void RegisterMovable(IMovable movable)
+    {
+        base.RegisterMovable(movable);
+        OnChangePlayerHandMovable?.Invoke(movable, true);
+    }
+
+    public override void UnregisterMovable()
+    {
+        IMovable movable = spawn;
+        base.UnregisterMovable();
+        if (movable != null)
+            OnChangePlayerHandMovable?.Invoke(movable, false);
+    }
+}

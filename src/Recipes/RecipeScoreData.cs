@@ -1,0 +1,10 @@
+/*
+ * The score of a served dish.
+ */
+namespace Recipes
+{
+    public class RecipeScoreData
+    {
+        public int stars;
+    }
+}

@@ -1,0 +1,6 @@
+/*
+ * A tool that picks products in a range, like a container.
+ */
+public class Skewer : MelteNix.Kitchen.Interactive.Tool
+{
+}

@@ -1,0 +1,12 @@
+/*
+ * What a "new" badge marks.
+ */
+namespace Sushi
+{
+    public enum BadgeType
+    {
+        Product,
+        SushiRecipe,
+        SetRecipe
+    }
+}

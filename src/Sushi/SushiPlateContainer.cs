@@ -1,0 +1,9 @@
+/*
+ * The plate sushi is served on.
+ */
+namespace Sushi
+{
+    public class SushiPlateContainer : Container
+    {
+    }
+}

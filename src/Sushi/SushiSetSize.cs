@@ -1,0 +1,12 @@
+/*
+ * The size of a dish set.
+ */
+namespace Sushi
+{
+    public enum SushiSetSize
+    {
+        Small,
+        Medium,
+        Large
+    }
+}

@@ -1,0 +1,7 @@
+/*
+ * Events of the kitchen clock.
+ */
+public enum TimeEventType
+{
+    NextMinute
+}
