@@ -1,6 +1,7 @@
 /*
  * One order template of the orders configuration: the set to serve, its base time limit and the
- * experience a served order grants. The set is looked up by id in the recipes configuration.
+ * experience a served order grants. The set is looked up in the recipes configuration by its
+ * recipe id (setId).
  */
 using System;
 using UnityEngine;
