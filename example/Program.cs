@@ -12,6 +12,7 @@ using UnityEngine;
 
 Game.Start();
 Player player = KitchenScene.Build();
+KitchenScene.BuildSushi();
 Game.HandleKitchenSceneLoaded();
 Game.HandleKitchenSceneShown();
 
