@@ -61,9 +61,9 @@ namespace Sushi
                 if (rarity == Rarity.Unknown)
                     continue;
 
-                // Every recipe of the rarity starts in its pool's unavailable list; the first
-                // UpdateRecipesStateCache sorts them into the right lists.
-                var rarityRecipes = allRecipes.Where(x => x.IsUpgradable && x.RecipeRarity == rarity);
+                // Every recipe of the rarity not held back for progression starts in its pool's
+                // unavailable list; the first UpdateRecipesStateCache sorts them into the right lists.
+                var rarityRecipes = allRecipes.Where(x => x.IsUpgradable && x.RecipeRarity == rarity && !recipesUnlockedByProgression.Contains(x));
                 var rarityData = new RarityData(rarityRecipes);
                 recipesByRarity.Add(rarity, rarityData);
             }
