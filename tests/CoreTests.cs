@@ -84,6 +84,7 @@ public class CoreTests : KitchenTest
         orders.PrepareAvailableOrders();
         int order = orders.CreateRandomOrderWithUnlockedSet();
         Game.CurrentSushiGameService.PlayerStats.GachaPoints = 7;
+        Game.CurrentSushiGameService.Recipes.UpgradeRecipe(16, 2);
         Frames(1);
         EngineHost.Press("Quicksave");
         Frames(1);
@@ -96,6 +97,7 @@ public class CoreTests : KitchenTest
         Game.HandleKitchenSceneLoaded();
 
         Assert.Equal(7, Game.CurrentSushiGameService.PlayerStats.GachaPoints);
+        Assert.Equal(3, Game.CurrentSushiGameService.Recipes.GetRecipeUpgradeLevel(16));
         Assert.True(Game.CurrentSushiGameService.Orders.TryGetOrderState(order, out var state));
         Assert.Equal(Sushi.SushiOrderState.AwaitingCustomer, state);
     }

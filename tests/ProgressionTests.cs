@@ -144,8 +144,10 @@ public class ProgressionTests : KitchenTest
         var badges = Service.Notifications;
         ProductsManager.Me.UnlockProducts(new[] { 4, 5, 6, 7, 8 });
         badges.AddBadge(BadgeType.Product, 6);
+        Recipes.UpgradeRecipe(13, 1); // granted at level 4
         Game.SaveLoadManager.QuickSave();
         Game.SaveLoadManager.QuickLoad();
+        Assert.False(Recipes.IsUnlocked(13));
         Assert.DoesNotContain(new[] { 4, 5, 6, 7, 8 }, ProductsManager.Me.IsUnlocked);
         Assert.True(ProductsManager.Me.IsUnlocked(3) && !badges.HasBadge(BadgeType.Product, 6));
 

@@ -1,11 +1,12 @@
 /*
- * Save pack of the sushi player stats; after load it hands them back to the running stats.
+ * Save pack of the sushi player stats; after load it hands them back to the running stats, and once
+ * every pack has loaded it brings the unlocks back in line with the loaded level.
  */
 using System.Collections.Generic;
 
 namespace Sushi
 {
-    public class SushiPlayerStatsSave : ISavePack
+    public class SushiPlayerStatsSave : ISavePack, ILoadActionsHandler
     {
         public int currentLevel;
         public int totalExp;
@@ -33,6 +34,11 @@ namespace Sushi
         public void AfterLoad()
         {
             Game.CurrentSushiGameService.PlayerStats.SetDataFromSave(this);
+        }
+
+        public void HandleAfterLoadAll()
+        {
+            ProgressionIntegrityMethods.RestoreProgressionIntegrity();
         }
 
         public void BeforeSave()

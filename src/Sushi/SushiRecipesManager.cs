@@ -1,7 +1,8 @@
 /*
  * Keeps each sushi recipe's upgrade level: 0 is locked, 1 unlocked, up to 5 fully upgraded. A
  * set counts as unlocked while its own recipe is; LockInvalidSets locks the sets of which an
- * element's recipe is locked. Recipes newly unlocked by the player get a "new" badge.
+ * element's recipe is locked. Recipes newly unlocked by the player get a "new" badge. The levels
+ * are saved, and a load puts the saved ones in their place.
  */
 using System;
 using System.Collections.Generic;
@@ -10,7 +11,7 @@ using Sushi.Configuration;
 
 namespace Sushi
 {
-    public class SushiRecipesManager
+    public class SushiRecipesManager : ISaveable
     {
         public const int MaxUpgradeLevel = 5;
 
@@ -21,9 +22,14 @@ namespace Sushi
 
         private static SushiRecipesConfiguration Config => Game.Configurations.Sushi.Recipes;
 
+        public bool SaveInDefaultSave => false;
+
+        public int SavePriority => 1;
+
         public SushiRecipesManager()
         {
             UnlockRecipes(Config.RecipesUnlockedAtStart.Select(x => x.RecipeId));
+            Game.SaveLoadManager.RegisterToSaveAsUnique(this);
         }
 
         public IEnumerable<int> UnlockedRecipes => upgradeLevels.Keys;
@@ -94,6 +100,36 @@ namespace Sushi
         {
             var type = Config.GetSet(recipeId) != null ? BadgeType.SetRecipe : BadgeType.SushiRecipe;
             Game.CurrentSushiGameService.Notifications.AddBadge(type, recipeId);
+        }
+    
+        public ISavePack SaveYourself() => new SaveData { upgradeLevels = new Dictionary<int, int>(upgradeLevels) };
+
+        private class SaveData : ISavePack
+        {
+            public Dictionary<int, int> upgradeLevels;
+
+            public void AfterLoad()
+            {
+                var levels = Game.CurrentSushiGameService.Recipes.upgradeLevels;
+                levels.Clear();
+                foreach (var level in upgradeLevels)
+                    levels[level.Key] = level.Value;
+            }
+
+            public void BeforeSave()
+            {
+            }
+
+            public bool BinaryData(out int id, out byte[] data)
+            {
+                id = int.MinValue;
+                data = null;
+                return false;
+            }
+
+            public void DeserializeBinary(Dictionary<int, byte[]> data)
+            {
+            }
         }
     }
 }
