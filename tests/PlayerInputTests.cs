@@ -387,6 +387,14 @@ public class PlayerInputTests : KitchenTest
         Put<Container>(0.9f).PhysicsController.ContainsTriggerContainer = held;
         Frames(1);
         Assert.Same(near, Kis.CurrentHovered);
+        var plain = Put<Probe>(1f);
+        var empty = Put<EmptyClickable>(1.05f);
+        plain.gameObject.layer = empty.gameObject.layer = 0;
+        Frames(1);
+        Assert.Same(empty, Kis.CurrentHovered);
+        Object.DestroyImmediate(empty.gameObject);
+        Frames(1);
+        Assert.Same(near, Kis.CurrentHovered);
         near.GetComponent<BoxCollider>().isTrigger = true;
         Frames(1);
         Assert.Same(far, Kis.CurrentHovered);
