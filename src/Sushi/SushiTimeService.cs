@@ -4,17 +4,43 @@
  * day runs the Regular phase, then Closing, each for its configured length: when a phase has run
  * its length the next one begins and CurrentPhaseChanged(previous, current) is raised. The end of
  * Closing ends the day through the day flow, and a new day starts at zero in the Regular phase.
- * With the time limit off, phases never end and orders never run out.
+ * With the time limit off, phases never end and orders never run out. The clock is saved, since
+ * saved orders keep their times on it.
  */
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Initialization;
 using UnityEngine;
 
 namespace Sushi
 {
-    public class SushiTimeService : IInitializable
+    public class SushiTimeService : IInitializable, ISaveable
     {
+        [Serializable]
+        private class SaveData : ISavePack
+        {
+            public float dayRealtimeSeconds;
+            public SushiDayPhase currentPhase;
+            public float phaseStartTime;
+
+            public void AfterLoad()
+            {
+                Game.CurrentSushiGameService.SushiTime.Load(this);
+            }
+
+            public void BeforeSave() { }
+
+            public bool BinaryData(out int id, out byte[] data)
+            {
+                id = int.MinValue;
+                data = null;
+                return false;
+            }
+
+            public void DeserializeBinary(Dictionary<int, byte[]> data) { }
+        }
+
         public event Action<SushiDayPhase, SushiDayPhase> CurrentPhaseChanged;
 
         public bool Initialized { get; private set; }
@@ -30,8 +56,12 @@ namespace Sushi
 
         private static SushiDayFlow DayFlow => Game.CurrentSushiGameService.DayFlow;
 
+        public bool SaveInDefaultSave => false;
+        public int SavePriority => 0;
+
         public void Initialize(Action initialized)
         {
+            Game.SaveLoadManager.RegisterToSaveAsUnique(this);
             clockRoutine = Game.Coroutines.StartCoroutine(ClockRoutine());
             Initialized = true;
             initialized?.Invoke();
@@ -39,8 +69,21 @@ namespace Sushi
 
         public void Deinitialize()
         {
+            Game.SaveLoadManager.UnregisterFromSave(this);
             Game.Coroutines.StopAndClearCoroutine(ref clockRoutine);
             Initialized = false;
+        }
+
+        public ISavePack SaveYourself()
+        {
+            return new SaveData { dayRealtimeSeconds = DayRealtimeSeconds, currentPhase = CurrentPhase, phaseStartTime = phaseStartTime };
+        }
+
+        private void Load(SaveData data)
+        {
+            DayRealtimeSeconds = data.dayRealtimeSeconds;
+            CurrentPhase = data.currentPhase;
+            phaseStartTime = data.phaseStartTime;
         }
 
         public bool CurrentDayPhaseReachedTimeLimited()
