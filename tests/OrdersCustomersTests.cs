@@ -233,6 +233,18 @@ public class OrdersCustomersTests : KitchenTest
     }
 
     [Fact]
+    public void DayPhaseChangeDeclinesTheWaitingCustomersOrder()
+    {
+        SushiBar();
+        var slot = Object.FindObjectOfType<SushiCheckoutSlot>();
+        slot.NavMeshAgentTarget.position = new Vector3(0f, 0f, 870f);
+        Until(() => Game.CurrentSushiGameService.SushiTime.CurrentPhase == SushiDayPhase.Closing, 1f);
+        Assert.Equal(SushiOrderState.Declined, State(0));
+        Until(() => !slot.IsOccupied, 1f);
+        Assert.True(Customer("SpecialCustomers") == null);
+    }
+
+    [Fact]
     public void J34_EnvironmentCustomerWalksChainLeavesAndIsClearedAtDayEnd()
     {
         ShowKitchen();
