@@ -5,7 +5,7 @@
  * kitchen game service and sushi game service, and initializes the services in order through an
  * InitializationQueue. Initialized turns true once every service has reported. The host calls the
  * kitchen scene hooks when it has built and shows a scene; a start that continues from the quick
- * save loads it once the kitchen scene has loaded.
+ * save loads it once the kitchen scene has loaded and started.
  */
 using System;
 using CS;
@@ -64,11 +64,15 @@ public static class Game
         });
     }
 
+    /// <summary>
+    /// A start that continues from the quick save loads it on the next frame, once the scene's
+    /// objects have started.
+    /// </summary>
     public static void HandleKitchenSceneLoaded()
     {
         KitchenServices.HandleKitchenSceneLoaded();
         if (continueFromQuickSave)
-            SaveLoadManager.QuickLoad();
+            Coroutines.StartWaitForNextFrame(() => SaveLoadManager.QuickLoad());
     }
 
     /// <summary>

@@ -95,6 +95,7 @@ public class CoreTests : KitchenTest
         KitchenScene.Build();
         KitchenScene.BuildSushi();
         Game.HandleKitchenSceneLoaded();
+        Frames(1);
 
         Assert.Equal(7, Game.CurrentSushiGameService.PlayerStats.GachaPoints);
         Assert.Equal(3, Game.CurrentSushiGameService.Recipes.GetRecipeUpgradeLevel(16));

@@ -1,6 +1,7 @@
 /*
  * Base of the tests: each test starts in an empty engine world with the game started, as the
- * engine's first scene would, and with the game's static state at its defaults.
+ * engine's first scene would, with the game's static state at its defaults and the engine's random
+ * generator seeded, so random picks repeat from run to run.
  */
 using CS.CookingSchool;
 using CS.GUI;
@@ -14,6 +15,7 @@ public abstract class KitchenTest
     protected KitchenTest()
     {
         EngineHost.Reset();
+        Random.InitState(1);
         Stand.LockedStand = null;
         CookSchoolManager.Active = false;
         CameraLocking.BlockClick = false;
