@@ -270,11 +270,6 @@ public class MicrowaveStand : WorkStand, IHeater
 
             time = s.time;
 
-            if (s.Active)
-            {
-                s.TurnOn();
-            }
-
             return this;
         }
 
