@@ -76,6 +76,7 @@ public class RecipeLeaderboardDataFetcher
 
         performOnSingleDataFetch = onComplete;
 
+        GamingPlatformManager.Leaderboards.LeaderboardRequested -= HandleRecipeLeaderboardData;
         GamingPlatformManager.Leaderboards.LeaderboardRequested += HandleRecipeLeaderboardData;
 
         foreach (int recipeID in leaderecipeIds)

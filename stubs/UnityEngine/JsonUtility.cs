@@ -1,12 +1,14 @@
 // Part of the stand-in for the Unity engine: JsonUtility, on Newtonsoft.Json with a contract that takes exactly
 // the fields Unity serializes (public or [SerializeField], not static/readonly/[NonSerialized], of serializable
-// types; fields holding UnityEngine.Object references are left out). Enums are numbers, unknown members ignored.
+// types). A field holding a UnityEngine.Object reference is written as {"instanceID":N} and read back to the live
+// object of that instance id (null for 0 or an id no live object has). Enums are numbers, unknown members ignored.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using UnityEngine.Serialization;
 
@@ -47,8 +49,7 @@ public static class JsonUtility
     sealed class UnityContractResolver : DefaultContractResolver
     {
         protected override List<MemberInfo> GetSerializableMembers(Type type) =>
-            UnitySerializer.Fields(type).Where(f => !typeof(Object).IsAssignableFrom(UnitySerializer.ElementType(f.FieldType) ?? f.FieldType))
-                .Cast<MemberInfo>().ToList();
+            UnitySerializer.Fields(type).Cast<MemberInfo>().ToList();
 
         protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
         {
@@ -56,6 +57,8 @@ public static class JsonUtility
             foreach (var p in list.ToArray())
             {
                 p.Readable = p.Writable = true;
+                if (typeof(Object).IsAssignableFrom(p.PropertyType)) p.Converter = InstanceRef.Instance;
+                else if (typeof(Object).IsAssignableFrom(UnitySerializer.ElementType(p.PropertyType) ?? typeof(void))) p.ItemConverter = InstanceRef.Instance;
                 if (UnitySerializer.Empty(p.PropertyType) != null) p.ValueProvider = new EmptyForNull(p.ValueProvider, p.PropertyType);
                 var field = type.GetField(p.UnderlyingName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     ?? UnitySerializer.Fields(type).First(f => f.Name == p.UnderlyingName);
@@ -67,6 +70,24 @@ public static class JsonUtility
                 }
             }
             return list;
+        }
+    }
+
+    sealed class InstanceRef : JsonConverter
+    {
+        public static readonly InstanceRef Instance = new();
+        public override bool CanConvert(Type type) => typeof(Object).IsAssignableFrom(type);
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            writer.WriteStartObject();
+            writer.WritePropertyName("instanceID");
+            writer.WriteValue(value is Object o && o ? o.GetInstanceID() : 0);
+            writer.WriteEndObject();
+        }
+        public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
+        {
+            var o = JToken.Load(reader) is JObject j ? Object.FindById((int?)j["instanceID"] ?? 0) : null;
+            return type.IsInstanceOfType(o) ? o : null;
         }
     }
 

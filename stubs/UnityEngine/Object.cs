@@ -12,9 +12,14 @@ namespace UnityEngine;
 public class Object
 {
     static int lastId;
+    static readonly Dictionary<int, WeakReference<Object>> byId = new();
     readonly int id = ++lastId;
     string objectName;
     internal bool destroyed;
+
+    public Object() { byId[id] = new WeakReference<Object>(this); }
+    // The live object of an instance id, for the serializer's object references; null for 0, a dead or destroyed one.
+    internal static Object FindById(int id) => byId.TryGetValue(id, out var w) && w.TryGetTarget(out var o) && o ? o : null;
 
     public virtual string name { get => objectName; set => objectName = value; }
     public int GetInstanceID() => id;
