@@ -89,8 +89,6 @@ public class StandsLightsTests : KitchenTest, IDisposable
         EngineHost.Release("LeftClick");
     }
 
-    private string[] Sounds() => Playing(mw);
-
     private float Emission => mw.baseRenderer.sharedMaterial.GetFloat("_EmissionToggle");
 
     [Fact]
@@ -103,7 +101,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
         Frames(1);
         Assert.True(mw.Active);
         Assert.Equal(2f, mw.Heat);
-        Assert.Equal(new[] { "Microwave_Running_Loop" }, Sounds());
+        Assert.Equal(new[] { "Microwave_Running_Loop" }, Playing(mw));
         Assert.Equal(1f, Emission);
         Frames(100);
         Assert.Equal("00:28", mw.timeText.text);
@@ -115,7 +113,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
         Assert.Equal("00:00", mw.timeText.text);
         Assert.Equal(0f, mw.Heat);
         Assert.Equal(0f, Emission);
-        Assert.Equal(new[] { "Microwave_End_Running" }, Sounds());
+        Assert.Equal(new[] { "Microwave_End_Running" }, Playing(mw));
         Frames(10);
         Assert.NotEqual(Color.white, mw.timeText.color);
     }
@@ -134,7 +132,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
         Frames(20);
         Assert.Equal(0f, mw.Heat);
         Assert.Equal(0f, Emission);
-        Assert.Empty(Sounds());
+        Assert.Empty(Playing(mw));
         Assert.Equal(Color.white, mw.timeText.color);
         Assert.Equal("door op.", mw.doorText.text);
         Click(mw.door);
@@ -147,18 +145,18 @@ public class StandsLightsTests : KitchenTest, IDisposable
         Click(mw.stopSwitch);
         Frames(20);
         Assert.Equal("00:00", mw.timeText.text);
-        Assert.Empty(Sounds());
+        Assert.Empty(Playing(mw));
         Assert.Equal(Color.white, mw.timeText.color);
         Assert.True(Game.SaveLoadManager.QuickLoad());
         Frames(1);
         Assert.Equal("01:00", mw.timeText.text);
-        Assert.Equal(new[] { "Microwave_Running_Loop" }, Sounds());
+        Assert.Equal(new[] { "Microwave_Running_Loop" }, Playing(mw));
 
         Door broken = mw.door;
         mw.DoorDestruction.DestroyDoor();
         Frames(1);
         Assert.False(broken);
-        Assert.Empty(Sounds());
+        Assert.Empty(Playing(mw));
         Click(mw.timeSwitch);
         Click(mw.timeSwitch);
         Frames(1);
