@@ -1,8 +1,9 @@
 /*
  * One input action, read from the engine's button or axis of the action's name; a gameplay read
- * gives nothing while a GUI window is open.
+ * gives nothing while a GUI window is open. A hint asked for shows for the frame it was asked in.
  */
 using System.Collections.Generic;
+using System.Linq;
 using CS.GUI;
 
 public class InputAction
@@ -10,9 +11,11 @@ public class InputAction
     public string Name { get; }
 
     /// <summary>
-    /// Hint texts requested for this action; the hint bar shows them.
+    /// Hint texts requested for this action in the current frame; the hint bar shows them.
     /// </summary>
-    public HashSet<string> UIHints { get; } = new HashSet<string>();
+    public IEnumerable<string> UIHints => hints.Where(x => x.Value == UnityEngine.Time.frameCount).Select(x => x.Key);
+
+    private readonly Dictionary<string, int> hints = new Dictionary<string, int>();
 
     public InputAction(string name)
     {
@@ -39,7 +42,7 @@ public class InputAction
 
     public void ShowUIHint(string locId)
     {
-        UIHints.Add(locId);
+        hints[locId] = UnityEngine.Time.frameCount;
     }
 
     private static bool Blocked(bool isGameplay) => isGameplay && GUIGenericWindow.AnyWindowActive;

@@ -1,7 +1,8 @@
 /*
- * Base of the clickable things that can be carried. Each has a global id that survives save and
- * load, registers in the object container and the save system while it lives, and is saved with
- * its prefab id and place so a load can find or recreate it.
+ * Base of the clickable things that can be carried: a left click with an empty hand takes one into
+ * the player's hand. Each has a global id that survives save and load, registers in the object
+ * container and the save system while it lives, and is saved with its prefab id and place so a
+ * load can find or recreate it.
  */
 using UnityEngine;
 
@@ -49,6 +50,12 @@ public class Movable : Clickable, IMovable, ISaveable
     {
         GlobalId = globalId;
         lastGlobalId = Mathf.Max(lastGlobalId, globalId);
+    }
+
+    public override void OnLeftClick()
+    {
+        if (Player.Me != null && Player.Me.ActiveMovable == null)
+            Player.Me.MainSpawnPoint.RegisterMovable(this);
     }
 
     public virtual ISavePack SaveYourself() => new MovableSave().Set(this);
