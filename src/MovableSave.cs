@@ -2,7 +2,6 @@
  * Saves a movable by prefab id, global id and place. After load the movable with that global id
  * is found in the object container, or recreated through the objects factory, and put back.
  */
-using System.Collections.Generic;
 using UnityEngine;
 
 public class MovableSave : ISavePack
@@ -43,20 +42,5 @@ public class MovableSave : ISavePack
     public void AfterLoad()
     {
         AfterLoadMovable();
-    }
-
-    public void BeforeSave()
-    {
-    }
-
-    public bool BinaryData(out int id, out byte[] data)
-    {
-        id = int.MinValue;
-        data = null;
-        return false;
-    }
-
-    public void DeserializeBinary(Dictionary<int, byte[]> data)
-    {
     }
 }

@@ -39,20 +39,5 @@ public class ProductsManager : LanleTix.Singleton<ProductsManager>, ISaveable
             Me.unlockedProducts.Clear();
             Sushi.ProgressionIntegrityMethods.LoadProducts(unlockedProductIds);
         }
-
-        public void BeforeSave()
-        {
-        }
-
-        public bool BinaryData(out int id, out byte[] data)
-        {
-            id = int.MinValue;
-            data = null;
-            return false;
-        }
-
-        public void DeserializeBinary(Dictionary<int, byte[]> data)
-        {
-        }
     }
 }

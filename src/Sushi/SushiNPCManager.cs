@@ -29,17 +29,6 @@ namespace Sushi
                     }
                 }
             }
-
-            public void BeforeSave() { }
-
-            public bool BinaryData(out int id, out byte[] data)
-            {
-                id = int.MinValue;
-                data = null;
-                return false;
-            }
-
-            public void DeserializeBinary(Dictionary<int, byte[]> data) { }
         }
 
         public SushiCustomersProvider CustomersProvider;

@@ -2,8 +2,6 @@
  * Save pack of the sushi player stats; after load it hands them back to the running stats, and once
  * every pack has loaded it brings the unlocks back in line with the loaded level.
  */
-using System.Collections.Generic;
-
 namespace Sushi
 {
     public class SushiPlayerStatsSave : ISavePack, ILoadActionsHandler
@@ -39,21 +37,6 @@ namespace Sushi
         public void HandleAfterLoadAll()
         {
             ProgressionIntegrityMethods.RestoreProgressionIntegrity();
-        }
-
-        public void BeforeSave()
-        {
-        }
-
-        public bool BinaryData(out int id, out byte[] data)
-        {
-            id = int.MinValue;
-            data = null;
-            return false;
-        }
-
-        public void DeserializeBinary(Dictionary<int, byte[]> data)
-        {
         }
     }
 }

@@ -115,21 +115,6 @@ namespace Sushi
                 foreach (var level in upgradeLevels)
                     levels[level.Key] = level.Value;
             }
-
-            public void BeforeSave()
-            {
-            }
-
-            public bool BinaryData(out int id, out byte[] data)
-            {
-                id = int.MinValue;
-                data = null;
-                return false;
-            }
-
-            public void DeserializeBinary(Dictionary<int, byte[]> data)
-            {
-            }
         }
     }
 }

@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using Initialization;
 using UnityEngine;
 
@@ -28,17 +27,6 @@ namespace Sushi
             {
                 Game.CurrentSushiGameService.SushiTime.Load(this);
             }
-
-            public void BeforeSave() { }
-
-            public bool BinaryData(out int id, out byte[] data)
-            {
-                id = int.MinValue;
-                data = null;
-                return false;
-            }
-
-            public void DeserializeBinary(Dictionary<int, byte[]> data) { }
         }
 
         public event Action<SushiDayPhase, SushiDayPhase> CurrentPhaseChanged;

@@ -1,8 +1,6 @@
 /*
  * Saves a work stand by its id; subclasses add the stand's state and restore it after load.
  */
-using System.Collections.Generic;
-
 namespace WIUtils
 {
     public class WorkStandSave : ISavePack
@@ -16,21 +14,6 @@ namespace WIUtils
         }
 
         public virtual void AfterLoad()
-        {
-        }
-
-        public void BeforeSave()
-        {
-        }
-
-        public bool BinaryData(out int id, out byte[] data)
-        {
-            id = int.MinValue;
-            data = null;
-            return false;
-        }
-
-        public void DeserializeBinary(Dictionary<int, byte[]> data)
         {
         }
     }
