@@ -1,7 +1,8 @@
 /*
  * Walks an environment customer along its points-of-interests chain from the saved progress, then
  * to its final destination, where it completes once. A day-phase change sends it straight to the
- * final destination. The chain is freed when the customer completes or is deinitialised.
+ * final destination. The chain is freed when the customer is deinitialised, which its controller
+ * does once the behaviour completes.
  */
 using System;
 
@@ -69,7 +70,6 @@ namespace Sushi
 
         private void Complete()
         {
-            chain.IsOccupied = false;
             onCompleted?.Invoke(this);
             onCompleted = null;
         }
