@@ -79,19 +79,22 @@ public class OrdersCustomersTests : KitchenTest
     }
 
     /// <summary>
-    /// A plate holding the pieces of the order's set, put on the slot.
+    /// A plate with the pieces of the order's set lying in its trigger, put on the slot.
     /// </summary>
     private static void ServeDish(int orderId)
     {
         Orders.TryGetOrderData(orderId, out var data);
         var plate = new GameObject("Plate").AddComponent<SushiPlateContainer>();
+        plate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        plate.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         foreach (var element in data.Set.SushiSetElements)
             for (int i = 0; i < element.ProductCount; i++)
             {
                 var piece = new GameObject("Sushi").AddComponent<SushiProductPart>();
+                piece.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.1f;
                 piece.stats.productID = element.RecipeId;
-                piece.PhysicsController.ContainsTriggerContainer = plate;
             }
+        EngineHost.Frame();
         Object.FindObjectOfType<SushiCheckoutSlot>().SlotSpawnPoints[0].RegisterMovable(plate);
     }
 

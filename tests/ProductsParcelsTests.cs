@@ -57,17 +57,21 @@ public class ProductsParcelsTests : KitchenTest
         return blob;
     }
 
+    // A container whose trigger takes in what lies at the clickable spot 1 m in front of the player.
     static T Owner<T>(bool holder) where T : Container
     {
         var owner = new GameObject("Owner").AddComponent<T>();
+        owner.transform.position = new Vector3(0f, 1.8f, 1f);
+        owner.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        owner.gameObject.AddComponent<Rigidbody>().isKinematic = true;
         owner.gameObject.AddComponent<ContextObjectData>();
         if (holder)
             owner.gameObject.AddComponent<SushiCutContextSetupHolder>();
         return owner;
     }
 
-    // A knife in hand, a fish on the owner, cut into two slices along the line from the owner to it.
-    SushiKnifeCuttableProductPart CutScene(int productId, Container owner)
+    // A knife in hand and a fish in front, to be cut into two slices along the line from the origin to it.
+    SushiKnifeCuttableProductPart CutScene(int productId)
     {
         Player player = ShowKitchen();
         var knife = new GameObject("Knife").AddComponent<KnifeBetter>();
@@ -75,12 +79,19 @@ public class ProductsParcelsTests : KitchenTest
         player.MainSpawnPoint.RegisterMovable(knife);
         Factory.RegisterPrefab(5004, Slice);
         Factory.RegisterPrefab(5005, Slice);
+        var fish = Fish(productId, 1f);
+        Frames(3);
+        return fish;
+    }
+
+    static SushiKnifeCuttableProductPart Fish(int productId, float z)
+    {
         var fish = Make<SushiKnifeCuttableProductPart>();
+        fish.transform.position = new Vector3(0f, 1.8f, z);
         fish.stats.productID = productId;
         fish.stats.quantity = 1f;
-        fish.PhysicsController.ContainsTriggerContainer = owner;
-        Set(fish, "{'fastCuttingUpAxis':{'y':1},'cutLineDataCollection':[{'cutCount':2,'cutBeginPoint':#0,'cutEndPoint':#1}]}", owner.transform, fish.transform);
-        Frames(3);
+        Set(fish, "{'fastCuttingUpAxis':{'y':1},'cutLineDataCollection':[{'cutCount':2,'cutBeginPoint':#0,'cutEndPoint':#1}]}",
+            new GameObject().transform, fish.transform);
         return fish;
     }
 
@@ -141,14 +152,16 @@ public class ProductsParcelsTests : KitchenTest
         Assert.Equal("m1", prediction.sharedMesh.name);
         Assert.Equal(Vector3.one * 2f, blob.GetComponents<BoxCollider>()[1].size);
 
-        var plate = new GameObject().AddComponent<Container>();
+        var plate = Owner<Container>(false);
         plate.containerInCheckout = true;
-        blob.PhysicsController.ContainsTriggerContainer = plate;
         Click();
         Assert.Null(player.ActiveMovable);
         plate.containerInCheckout = false;
         Click();
         Assert.Same(blob, player.ActiveMovable);
+        plate.transform.position = Vector3.zero;
+        Frames(1);
+        Assert.Null(blob.Owner);
     }
 
     [Fact]
@@ -167,10 +180,13 @@ public class ProductsParcelsTests : KitchenTest
     [Fact]
     public void J36_KnifeCutsFishOnBoardIntoSlices()
     {
-        var fish = CutScene(4, Owner<FishCuttingBoard>(false));
+        Owner<FishCuttingBoard>(false);
+        var back = Fish(4, 1.3f);
+        var fish = CutScene(4);
         Assert.Equal(new[] { "DLC_Sushi_cut" }, Hints());
         Click();
         Assert.False(fish);
+        Assert.True(back);
         var slices = Slices().OrderBy(x => x.transform.position.z).ToArray();
         Assert.Equal(new[] { 45f, 135f }, slices.Select(x => Mathf.Round(x.transform.position.y * 100f)));
         Assert.All(slices, x => Assert.True(x.IsValid && x.GetComponent<ProductPart>().stats is { productID: 4, quantity: 0.5f }));
@@ -179,7 +195,8 @@ public class ProductsParcelsTests : KitchenTest
     [Fact]
     public void CutModeFollowsConfigurationToolAndOwner()
     {
-        var fish = CutScene(4, Owner<Container>(true));
+        Owner<Container>(true);
+        var fish = CutScene(4);
         Assert.Empty(Hints());
         Click();
         Assert.True(fish);
@@ -187,12 +204,12 @@ public class ProductsParcelsTests : KitchenTest
         fish.stats.productID = 5;
         Frames(1);
         Assert.Equal(new[] { "DLC_Sushi_fastCut" }, Hints());
-        fish.PhysicsController.ContainsTriggerContainer = Owner<Container>(false);
+        Owner<Container>(false);
         Frames(1);
         Assert.Empty(Hints());
 
         // On a board with a holder both apply: the standard cut wins, valid though upside down.
-        fish.PhysicsController.ContainsTriggerContainer = Owner<FishCuttingBoard>(true);
+        Owner<FishCuttingBoard>(true);
         fish.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
         Frames(1);
         Assert.Equal(new[] { "DLC_Sushi_cut", "DLC_Sushi_fastCut" }, Hints());
@@ -204,7 +221,8 @@ public class ProductsParcelsTests : KitchenTest
     [Fact]
     public void J41_FastCutUpsideDownGivesJaggedSlices()
     {
-        var fish = CutScene(5, Owner<Container>(true));
+        Owner<Container>(true);
+        var fish = CutScene(5);
         fish.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
         Click();
         var slices = Slices();
@@ -251,9 +269,8 @@ public class ProductsParcelsTests : KitchenTest
         var fish = new ProductPartStats { productID = 5, quantity = 0.5f };
         fish.thermalGoodness.areas.Add(0.8f);
         piece.AddAttachedProduct(new SushiProductData(fish, new SushiProductTempuraData { hasTempura = true }, false));
-        var plate = new GameObject().AddComponent<SushiPlateContainer>();
+        var plate = Owner<SushiPlateContainer>(false);
         plate.containerInCheckout = true;
-        piece.PhysicsController.ContainsTriggerContainer = plate;
         Frames(2);
         Click();
         Assert.Null(player.ActiveMovable);
@@ -267,6 +284,9 @@ public class ProductsParcelsTests : KitchenTest
         Assert.True(Assert.Single(loaded.AttachedProducts) is { ProductId: 5, IsCut: true, IsValidCut: false, Quantity: 0.5f, TempuraData.hasTempura: true });
         Assert.Equal(0.8f, loaded.AttachedProducts[0].ProductPartStats.thermalGoodness.value);
         Frames(2);
+        Click();
+        Assert.Null(player.ActiveMovable);
+        plate.containerInCheckout = false;
         Click();
         Assert.Same(loaded, player.ActiveMovable);
     }

@@ -81,7 +81,7 @@ public static class EngineHost
         var key = (target.GetType(), message);
         if (!messages.TryGetValue(key, out var m))
         {
-            int maxParams = message == "OnControllerColliderHit" ? 1 : 0;
+            int maxParams = message is "OnControllerColliderHit" or "OnTriggerEnter" or "OnTriggerExit" ? 1 : 0;
             for (var t = key.Item1; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .FirstOrDefault(x => x.Name == message && x.GetParameters().Length <= maxParams && !x.IsGenericMethodDefinition);

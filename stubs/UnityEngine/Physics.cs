@@ -1,7 +1,8 @@
 // Part of the stand-in for the Unity engine: plain physics. Every collider is an axis-aligned box in world space
 // (the box enclosing its shape as the transform places it); rays and sphere casts hit those boxes; a non-kinematic
 // Rigidbody integrates velocity and gravity each fixed step without collision response; CharacterController.Move
-// moves its transform and reports the colliders it then overlaps.
+// moves its transform and reports the colliders it then overlaps. After each fixed step, a trigger and another
+// collider that start or stop overlapping are told OnTriggerEnter or OnTriggerExit, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +30,9 @@ public static class Physics
     public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
     public static bool queriesHitTriggers { get; set; } = true;
     static readonly HashSet<(int, int)> ignored = new();
+    static Dictionary<(int, int), (Collider, Collider)> touching = new();
 
-    internal static void Reset() { ignored.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; }
+    internal static void Reset() { ignored.Clear(); touching.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; }
 
     static (int, int) Pair(Collider a, Collider b) =>
         a.GetInstanceID() < b.GetInstanceID() ? (a.GetInstanceID(), b.GetInstanceID()) : (b.GetInstanceID(), a.GetInstanceID());
@@ -120,6 +122,39 @@ public static class Physics
     {
         foreach (var rb in EngineHost.objects.OfType<Rigidbody>().ToArray())
             if (!rb.destroyed && rb.gameObject.activeInHierarchy) rb.Integrate(dt);
+        Triggers();
+    }
+
+    // A pair counts while a trigger and another collider overlap, at least one of them with a Rigidbody and not both
+    // on the same one; a pair that ends, a collider of it destroyed or disabled too, is told OnTriggerExit.
+    static void Triggers()
+    {
+        var now = new Dictionary<(int, int), (Collider, Collider)>();
+        var all = Colliders().ToArray();
+        for (int i = 0; i < all.Length; i++)
+            for (int j = i + 1; j < all.Length; j++)
+            {
+                Collider a = all[i], b = all[j];
+                Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                if ((a.isTrigger || b.isTrigger) && (ra || rb) && ra != rb && !GetIgnoreCollision(a, b) && a.bounds.Intersects(b.bounds))
+                    now[Pair(a, b)] = (a, b);
+            }
+        foreach (var p in touching) if (!now.ContainsKey(p.Key)) Tell("OnTriggerExit", p.Value);
+        var entered = now.Where(p => !touching.ContainsKey(p.Key)).Select(p => p.Value).ToArray();
+        touching = now;
+        foreach (var p in entered) Tell("OnTriggerEnter", p);
+    }
+
+    // Each collider's object, and its Rigidbody's object where that differs, is told of the other collider.
+    static void Tell(string message, (Collider a, Collider b) pair)
+    {
+        foreach (var (self, other) in new[] { pair, (pair.b, pair.a) })
+        {
+            if (!self) continue;
+            var body = self.attachedRigidbody;
+            foreach (var go in new[] { self.gameObject, body ? body.gameObject : self.gameObject }.Distinct())
+                foreach (var m in go.GetComponents<MonoBehaviour>()) EngineHost.Send(m, message, other);
+        }
     }
 
     // The box enclosing a box of the given centre and size in the transform's space.
