@@ -1,6 +1,6 @@
 /*
- * The player's hand. OnChangePlayerHandMovable is raised with true when a movable is taken into the
- * hand and with false when it leaves the hand.
+ * The player's hand. OnChangePlayerHandMovable is raised with false when a movable is taken into the
+ * hand and with true (unregister) when it leaves the hand.
  */
 using System;
 
@@ -11,7 +11,7 @@ public class PlayerHandSpawnPoint : SpawnPoint
     public override void RegisterMovable(IMovable movable)
     {
         base.RegisterMovable(movable);
-        OnChangePlayerHandMovable?.Invoke(movable, true);
+        OnChangePlayerHandMovable?.Invoke(movable, false);
     }
 
     public override void UnregisterMovable()
@@ -19,6 +19,6 @@ public class PlayerHandSpawnPoint : SpawnPoint
         IMovable movable = spawn;
         base.UnregisterMovable();
         if (movable != null)
-            OnChangePlayerHandMovable?.Invoke(movable, false);
+            OnChangePlayerHandMovable?.Invoke(movable, true);
     }
 }

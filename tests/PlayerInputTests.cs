@@ -15,15 +15,13 @@ using Xunit;
 
 public class PlayerInputTests : KitchenTest
 {
-    private class Probe : Clickable, IRangeMultiSelectable, IIgnoreRaycast
+    private class Probe : Clickable, IIgnoreRaycast
     {
         public string log = "";
         public bool hold, except = true;
         public override void OnLeftClick() => log += "L";
         public override void OnRightClick() => log += "R";
         public override bool OnLeftHold() { log += "H"; return hold; }
-        public bool CanRangeMultiSelectStateWise(IMovable heldMovable = null) => true;
-        public bool CanRangeMultiSelectTypeWise() => true;
         public bool CanMakeExceptionForIgnoreRaycast() => except;
     }
 
@@ -164,26 +162,24 @@ public class PlayerInputTests : KitchenTest
     public void J9_HandHoldsItemsAndBacksUpHoverRange()
     {
         Player player = Play();
-        Kis.RefreshHover(0.3f);
-        Frames(1);
         var pan = Hold<Container>(player);
+        Kis.RefreshHover(0.3f);
         Frames(1);
         Assert.Same(pan, player.ActiveContainer);
         Assert.Null(player.ActiveProduct);
-        Assert.Equal(0f, Kis.hoverRange);
         player.HandSpawnPoint.UnregisterMovable();
         Frames(1);
         Assert.Null(player.ActiveMovable);
-        Assert.Equal(0.3f, Kis.hoverRange);
+        Assert.Equal(0f, Kis.hoverRange);
         var skewer = Hold<Skewer>(player);
         Frames(1);
         Assert.Same(skewer, player.ActiveTool);
-        Assert.Equal(0f, Kis.hoverRange);
+        Assert.Equal(0.3f, Kis.hoverRange);
         player.HandSpawnPoint.UnregisterMovable();
         var product = Hold<Product>(player);
         Frames(1);
         Assert.Same(product, player.ActiveProduct);
-        Assert.Equal(0.3f, Kis.hoverRange);
+        Assert.Equal(0f, Kis.hoverRange);
         player.HandSpawnPoint.UnregisterMovable();
         Hold<Container>(player, "{\"canContainProducts\":false}");
         Assert.Null(player.ActiveContainer);
@@ -256,22 +252,31 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J13_RangePickingStepsWithinBounds()
+    public void J13_RangePickingStepsWithinBoundsOverLooseParts()
     {
         Player player = Play();
-        Put<Probe>(1.5f);
+        Put<ProductPart>(1.5f);
+        var same = Put<ProductPart>(1.8f);
+        var other = Put<ProductPart>(1.7f);
+        other.stats.productID = 1;
+        Put<ProductPart>(2.5f);
         Hold<Container>(player);
         Tap("PickRangeUp");
         Assert.Equal(0.1f, Kis.hoverRange, 4);
+        Assert.Empty(Kis.hoveredRangeClickables);
         for (int i = 0; i < 6; i++)
             Tap("PickRangeUp");
         Tap("PickRangeDown");
         Assert.Equal(0.4f, Kis.hoverRange, 4);
+        Assert.Equal(new Clickable[] { same }, Kis.hoveredRangeClickables);
+        Assert.True(same.OutlineShown && !other.OutlineShown);
         Tap("ChangePickMode");
         Assert.True(Kis.HoverAllTypes);
+        Assert.Equal(new Clickable[] { same, other }, Kis.hoveredRangeClickables);
         GameManager.Me.State = GameState.SuperhotMode;
         Tap("PickRangeUp");
         Assert.Equal(0f, Kis.hoverRange);
+        Assert.False(same.OutlineShown || other.OutlineShown);
         player.HandSpawnPoint.UnregisterMovable();
         GameManager.Me.State = GameState.None;
         Kis.RefreshHover(0.3f);
@@ -383,8 +388,8 @@ public class PlayerInputTests : KitchenTest
         Player player = Play();
         var far = Put<Probe>(1.8f);
         var near = Put<Probe>(1.2f);
-        var held = Hold<Container>(player, "{}", 1f);
-        Put<Container>(0.9f).PhysicsController.ContainsTriggerContainer = held;
+        Hold<Container>(player, "{}", 1f).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Put<Container>(0.9f);
         Frames(1);
         Assert.Same(near, Kis.CurrentHovered);
         var plain = Put<Probe>(1f);

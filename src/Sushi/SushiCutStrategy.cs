@@ -1,5 +1,5 @@
 /*
- * The standard cut: a knife on a fish cutting board cuts the part lying on the board. The part
+ * The standard cut: a knife on a fish cutting board cuts the clicked part lying on the board. The part
  * becomes slices along its cut lines, spawned from the configured slice prefab, each with its
  * share of the quantity; a careful standard cut makes valid slices.
  */
@@ -16,8 +16,8 @@ namespace Sushi
         public override void Execute(ContextObjectData attacker, ContextObjectData target)
         {
             var board = target.GetComponent<FishCuttingBoard>();
-            var part = Game.KitchenServices.ObjectContainer.GetObject<SushiKnifeCuttableProductPart>(x => x.Owner == board);
-            if (part != null)
+            var part = Game.KitchenServices.KitchenInput.CurrentHovered as SushiKnifeCuttableProductPart;
+            if (part != null && part.Owner == board)
                 Cut(part, true);
         }
 
