@@ -334,10 +334,13 @@ public class PlayerInputTests : KitchenTest
     {
         Play();
         EngineHost.SetAxis("MoveVertical", 1f);
+        EngineHost.Press("Crouch");
         EngineHost.SetJoystickNames("", "Pad");
-        Frames(26);
+        Frames(24); // the poll half a second after the last finds the pad
         Assert.True(Kis.IsJoystickEnabled);
-        Assert.Equal(0f, Input.GetAxisRaw("MoveVertical"));
+        Assert.Equal((0f, false), (Input.GetAxisRaw("MoveVertical"), Input.GetButton("Crouch")));
+        Frames(1); // the reset blanks its own frame only
+        Assert.Equal((1f, true), (Input.GetAxisRaw("MoveVertical"), Input.GetButton("Crouch")));
         Kis.ForceFeedbackVibration(0.4f);
         Assert.Equal((0.4f, 0.4f), GamePad.GetVibration(PlayerIndex.One));
         Kis.ForceFeedbackImpulse(1f, 0.6f, 0.1f);

@@ -40,16 +40,23 @@ public static class Input
     internal static readonly HashSet<string> held = new(), down = new(), up = new();
     internal static readonly Dictionary<string, float> axes = new();
     internal static string[] joysticks = new string[0];
+    // The frame whose readings ResetInputAxes blanked; the host's state stays for the next frame.
+    static int resetFrame = -1;
+    static bool Live => resetFrame != Time.frameCount;
     public static Vector3 mousePosition { get; internal set; }
-    public static bool GetButton(string buttonName) => held.Contains(buttonName);
-    public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
-    public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
-    public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
+    public static bool GetButton(string buttonName) => Live && held.Contains(buttonName);
+    public static bool GetButtonDown(string buttonName) => Live && down.Contains(buttonName);
+    public static bool GetButtonUp(string buttonName) => Live && up.Contains(buttonName);
+    public static float GetAxis(string axisName) => Live && axes.TryGetValue(axisName, out float v) ? v : 0;
     public static float GetAxisRaw(string axisName) => GetAxis(axisName);
     public static string[] GetJoystickNames() => (string[])joysticks.Clone();
-    public static void ResetInputAxes() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
+    public static void ResetInputAxes() => resetFrame = Time.frameCount;
     internal static void EndFrame() { down.Clear(); up.Clear(); }
-    internal static void Reset() { ResetInputAxes(); mousePosition = Vector3.zero; joysticks = new string[0]; }
+    internal static void Reset()
+    {
+        held.Clear(); down.Clear(); up.Clear(); axes.Clear(); resetFrame = -1;
+        mousePosition = Vector3.zero; joysticks = new string[0];
+    }
 }
 
 public enum CursorLockMode { None, Locked, Confined }

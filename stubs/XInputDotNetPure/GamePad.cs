@@ -1,16 +1,10 @@
-// Stand-in for XInputDotNet (XInputDotNetPure): the gamepad's rumble motors and connection state.
+// Stand-in for XInputDotNet (XInputDotNetPure): the gamepad's rumble motors.
 using System;
 using UnityEngine;
 
 namespace XInputDotNetPure
 {
     public enum PlayerIndex { One, Two, Three, Four }
-
-    public struct GamePadState
-    {
-        internal GamePadState(bool connected) { IsConnected = connected; }
-        public bool IsConnected { get; }
-    }
 
     public static class GamePad
     {
@@ -28,14 +22,6 @@ namespace XInputDotNetPure
             if (i < 0 || i > 3) return;
             left[i] = Math.Clamp(leftMotor, 0f, 1f);
             right[i] = Math.Clamp(rightMotor, 0f, 1f);
-        }
-
-        /// <summary>Connected when the engine lists a joystick with a non-empty name at that index.</summary>
-        public static GamePadState GetState(PlayerIndex playerIndex)
-        {
-            var names = Input.GetJoystickNames();
-            int i = (int)playerIndex;
-            return new GamePadState(names != null && i >= 0 && i < names.Length && !string.IsNullOrEmpty(names[i]));
         }
 
         /// <summary>Host side: the motor speeds last set for that player.</summary>
