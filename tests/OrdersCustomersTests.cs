@@ -311,9 +311,12 @@ public class OrdersCustomersTests : KitchenTest
 
         var path = Game.SaveLoadManager.QuickSavePath;
         var json = JObject.Parse(File.ReadAllText(path));
-        json.SelectToken("$..rotations").Parent.Remove();
-        File.WriteAllText(path, json.ToString());
-        Assert.True(Game.SaveLoadManager.QuickLoad());
-        Assert.Same(env, Object.FindObjectsOfType<SushiCustomer>().Single(x => x.transform.parent.name == "EnvironmentCustomers"));
+        foreach (var speeds in new[] { "[]", "null" }) // one speed missing, then none
+        {
+            json.SelectToken("$..speeds").Replace(JToken.Parse(speeds));
+            File.WriteAllText(path, json.ToString());
+            Assert.True(Game.SaveLoadManager.QuickLoad());
+            Assert.Same(env, Object.FindObjectsOfType<SushiCustomer>().Single(x => x.transform.parent.name == "EnvironmentCustomers"));
+        }
     }
 }

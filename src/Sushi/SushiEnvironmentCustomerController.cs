@@ -171,7 +171,7 @@ namespace Sushi
             // Existing customers are cleared only after the data has passed both checks.
             CleanupExistingCustomers();
             // The count comes from positions, whose length the size check has matched to prefab
-            // ids, rotations and behaviour data.
+            // ids, rotations, speeds and behaviour data.
             var npcsCount = saveData.positions.Length;
             for (var i = 0; i < npcsCount; i++)
             {
@@ -270,7 +270,8 @@ namespace Sushi
             var validity = saveData.behavioursData != null &&
                            saveData.prefabIds != null && 
                            saveData.positions != null && 
-                           saveData.rotations != null;
+                           saveData.rotations != null &&
+                           saveData.speeds != null;
             
             if (!validity)
             {
@@ -283,15 +284,17 @@ namespace Sushi
 
         private static bool CheckCollectionSizes(SaveData saveData)
         {
-            // For example, lengths 3, 3, 2 and 3 give min 2 and max 3, so the data is rejected;
-            // equal min and max means all four lengths match.
+            // For example, lengths 3, 3, 2, 3 and 3 give min 2 and max 3, so the data is rejected;
+            // equal min and max means all five lengths match.
             var minSize = Mathf.Min(saveData.prefabIds.Length,
                                                    saveData.positions.Length,
                                                    saveData.rotations.Length,
+                                                   saveData.speeds.Length,
                                                    saveData.behavioursData.Length);
             var maxSize = Mathf.Max(saveData.prefabIds.Length,
                 saveData.positions.Length,
                 saveData.rotations.Length,
+                saveData.speeds.Length,
                 saveData.behavioursData.Length);
                 
             var validity = minSize == maxSize;
