@@ -143,9 +143,10 @@ public class ProgressionTests : KitchenTest
         ShowSushi();
         var badges = Service.Notifications;
         ProductsManager.Me.UnlockProducts(new[] { 4, 5, 6, 7, 8 });
-        badges.AddBadge(BadgeType.Product, 6);
         Recipes.UpgradeRecipe(13, 1); // granted at level 4
         Game.SaveLoadManager.QuickSave();
+        Stats.AddExp(100); // level 1 grants product 6 with its badge; the save is at level 0
+        Assert.True(badges.HasBadge(BadgeType.Product, 6));
         Game.SaveLoadManager.QuickLoad();
         Assert.False(Recipes.IsUnlocked(13));
         Assert.DoesNotContain(new[] { 4, 5, 6, 7, 8 }, ProductsManager.Me.IsUnlocked);

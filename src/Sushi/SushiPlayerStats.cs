@@ -211,10 +211,14 @@ namespace Sushi
             if (ProgressionConfig.TryGetSupplier(rewards.UnlockedSupplierId, out var supplier))
             {
                 ProductsManager.Me.UnlockProducts(supplier.UnlockedProductIds);
+                foreach (var productId in supplier.UnlockedProductIds)
+                    Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Product, productId);
                 SupplierUnlocked?.Invoke(supplier);
             }
 
             ProductsManager.Me.UnlockProducts(rewards.UnlockedAdditionalProducts);
+            foreach (var productId in rewards.UnlockedAdditionalProducts)
+                Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Product, productId);
 
             foreach (var recipeId in rewards.UnlockedRecipes)
             {
