@@ -31,6 +31,7 @@ public static class Game
     {
         Game.continueFromQuickSave = continueFromQuickSave;
         Initialized = false;
+        Movable.lastGlobalId = 0;
 
         Configurations = new GameConfigurations();
         Configurations.Load(Application.dataPath);

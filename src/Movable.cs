@@ -8,7 +8,8 @@ using UnityEngine;
 
 public class Movable : Clickable, IMovable, ISaveable
 {
-    private static int lastGlobalId;
+    // Game.Start resets it, so the scene's movables get the same ids after every start.
+    internal static int lastGlobalId;
 
     [SerializeField] private bool isAutoThrown;
     [SerializeField] private int prefabId;

@@ -22,7 +22,8 @@ public class MovableSave : ISavePack
     }
 
     /// <summary>
-    /// Null, with nothing restored, when the movable can neither be found nor recreated.
+    /// Null, with nothing restored and the error logged, when the movable can neither be found nor
+    /// recreated.
     /// </summary>
     public virtual IMovable AfterLoadMovable()
     {
@@ -31,7 +32,10 @@ public class MovableSave : ISavePack
         if (movable == null)
             movable = services.ObjectsFactory.Spawn(prefabId, position, rotation)?.GetComponent<Movable>();
         if (movable == null)
+        {
+            Debug.LogError("LOAD: Missing Movable " + globalId);
             return null;
+        }
 
         movable.SetGlobalId(globalId);
         movable.transform.position = position;

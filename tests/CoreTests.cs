@@ -75,11 +75,23 @@ public class CoreTests : KitchenTest
         Assert.Null(UnityEngine.Object.FindObjectOfType<KitchenInputServiceUpdater>());
     }
 
+    // A shrimp (prefab 1), as the scene holds one and the factory builds it.
+    private static GameObject Shrimp()
+    {
+        var shrimp = new GameObject("Shrimp").AddComponent<Sushi.SushiProductPart>();
+        shrimp.PrefabId = 1;
+        Game.KitchenServices.ObjectsFactory.RegisterPrefab(1, Shrimp);
+        return shrimp.gameObject;
+    }
+
     [Fact]
     public void J2_QuickSaveAndLoadBringsTheStateBack()
     {
         ShowKitchen();
         KitchenScene.BuildSushi();
+        Shrimp();
+        new GameObject().AddComponent<Sushi.SushiProductPart>().PrefabId = 2; // the next scene has no prefab 2
+        Shrimp(); // saved after it, respawned by the load
         var orders = Game.CurrentSushiGameService.Orders;
         orders.PrepareAvailableOrders();
         int order = orders.CreateRandomOrderWithUnlockedSet();
@@ -94,8 +106,12 @@ public class CoreTests : KitchenTest
         Game.Start(continueFromQuickSave: true);
         KitchenScene.Build();
         KitchenScene.BuildSushi();
+        Shrimp();
         Game.HandleKitchenSceneLoaded();
         Frames(1);
+
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Sushi.SushiProductPart>().Length);
+        Assert.True(Game.CurrentSushiGameService.Recipes.IsUnlocked(Game.Configurations.Sushi.Recipes.GetSet(2)));
 
         Assert.Equal(7, Game.CurrentSushiGameService.PlayerStats.GachaPoints);
         Assert.Equal(3, Game.CurrentSushiGameService.Recipes.GetRecipeUpgradeLevel(16));

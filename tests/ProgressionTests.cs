@@ -156,7 +156,8 @@ public class ProgressionTests : KitchenTest
         Recipes.UpgradeRecipe(14, 1); // product 6 is missing
         Recipes.LockRecipe(16); // unlocked at start
         badges.AddBadge(BadgeType.SetRecipe, 2);
-        var set = Game.Configurations.Sushi.Recipes.GetSet(2); // recipe 12 waits for level 2
+        var set = Game.Configurations.Sushi.Recipes.GetSet(2);
+        UnityEngine.JsonUtility.FromJsonOverwrite("{\"sushiSetElements\":[{\"recipeId\":12}]}", set); // 12 waits for level 2
         int order = Service.Orders.CreateOrderForSet(set);
         Service.Orders.SetOrderPending(order);
         ProgressionIntegrityMethods.RestoreProgressionIntegrity();

@@ -25,6 +25,8 @@ namespace Sushi
         public override IMovable AfterLoadMovable()
         {
             IMovable movable = base.AfterLoadMovable();
+            if (movable == null)
+                return null;
 
             // Each record's thermal goodness gets LoadArea(0) before the list is restored to the
             // part.
