@@ -210,21 +210,27 @@ namespace Sushi
 
             if (ProgressionConfig.TryGetSupplier(rewards.UnlockedSupplierId, out var supplier))
             {
-                ProductsManager.Me.UnlockProducts(supplier.UnlockedProductIds);
-                foreach (var productId in supplier.UnlockedProductIds)
-                    Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Product, productId);
+                UnlockProducts(supplier.UnlockedProductIds);
                 SupplierUnlocked?.Invoke(supplier);
             }
 
-            ProductsManager.Me.UnlockProducts(rewards.UnlockedAdditionalProducts);
-            foreach (var productId in rewards.UnlockedAdditionalProducts)
-                Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Product, productId);
+            UnlockProducts(rewards.UnlockedAdditionalProducts);
 
             foreach (var recipeId in rewards.UnlockedRecipes)
             {
                 if (Game.Configurations.Sushi.Recipes.TryGetSushiRecipe(recipeId, out var recipe))
                     Game.CurrentSushiGameService.Recipes.UnlockRecipeAndIngredients(recipe);
             }
+        }
+
+        /// <summary>
+        /// Products a level unlocks get a product badge, as recipes get theirs.
+        /// </summary>
+        private static void UnlockProducts(System.Collections.Generic.List<int> productIds)
+        {
+            ProductsManager.Me.UnlockProducts(productIds);
+            foreach (var productId in productIds)
+                Game.CurrentSushiGameService.Notifications.AddBadge(BadgeType.Product, productId);
         }
 
         public bool IsSupplierUnlocked(FishSupplier supplier) => IsSupplierUnlocked(supplier.Id);
