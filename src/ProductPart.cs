@@ -24,7 +24,7 @@ public class ProductPart : BlendablePart, IRangeMultiSelectable
     private static KitchenInputService KitchenInput => (KitchenInputService)Game.KitchenServices.KitchenInput;
 
     public bool CanRangeMultiSelectStateWise(IMovable heldMovable = null) =>
-        !KitchenInput.IsInPlayerHand(this) && (Owner == null || !KitchenInput.IsInPlayerHand(Owner));
+        !KitchenInput.IsInPlayerHand(this) && !KitchenInput.IsInPlayerHand(Owner);
 
     public bool CanRangeMultiSelectTypeWise() => true;
 
