@@ -149,6 +149,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
         raycaster = new KitchenInputServiceRaycaster(IsInPlayerHand);
         updateJoystickCoroutine = Game.Coroutines.StartCoroutine(SetupJoystickLibrary());
         IsForceFeedbackEnabled = CS.Settings.INI.GlobalConfig.GetBool("pad", "vibration", false);
+        Application.focusChanged += OnApplicationFocus;
         Game.Coroutines.StartWaitForPredicate(() => Game.Configurations.Initialized, () =>
         {
             raycaster.ClickableLayer = Game.Configurations.Common.KitchenInput.ClickableLayer;
@@ -163,12 +164,13 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
     }
     
     /// <summary>
-    /// Stops only the gamepad polling; the per-frame updater object is destroyed in
-    /// HandleLeavingKitchenGame.
+    /// Stops the gamepad polling and the focus handling; the per-frame updater object is destroyed
+    /// in HandleLeavingKitchenGame.
     /// </summary>
     public void Deinitialize()
     {
         Game.Coroutines.StopAndClearCoroutine(ref updateJoystickCoroutine);
+        Application.focusChanged -= OnApplicationFocus;
 
         Initialized = false;
     }
@@ -515,12 +517,12 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
             throwDown = false;
             throwForce = throwForceMin;
             GUIKitchen.Me.throwProgressBar.gameObject.SetActive(false);
+            return;
         }
         
-        // Each call adds one fixed timestep times the add speed, clamped: with fixedDeltaTime
-        // 0.02, add speed 1, minimum 0.5 and maximum 2, the charge rises 0.02 per call and tops
-        // out after 75 calls.
-        throwForce += (Player.Me.UseUnscaledDeltaTime ? Time.fixedUnscaledDeltaTime : Time.fixedDeltaTime)*throwForceAddSpeed;
+        // Each call adds the frame's time times the add speed, clamped: with add speed 1, minimum
+        // 0.5 and maximum 2, the charge rises 1 per second and tops out after 1.5 seconds.
+        throwForce += (Player.Me.UseUnscaledDeltaTime ? Time.unscaledDeltaTime : Time.deltaTime)*throwForceAddSpeed;
         throwForce = Mathf.Clamp(throwForce, throwForceMin, throwForceMax);
         GUIKitchen.Me.throwProgressBar.Fill(throwForceMin, throwForceMax, ThrowForce);
     }

@@ -155,9 +155,9 @@ public class LightSetManager : MonoBehaviour, ISaveable
 
     private void SetLights(LightSet lightSet)
     {
-        // Iterates over the set's entries, not over the light list; a null slot in LightsToChange
-        // leaves that entry unapplied.
-        for (int i = 0; i < lightSet.LightSets.Count; i++)
+        // Iterates over the entries that have a light at their index; a null slot in
+        // LightsToChange leaves that entry unapplied.
+        for (int i = 0; i < lightSet.LightSets.Count && i < LightsToChange.Count; i++)
         {
             var light = LightsToChange[i];
 

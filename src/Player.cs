@@ -256,7 +256,7 @@ public class Player : WorkStand
             ActionsManager.Me.Throw(ActiveMovable);
         }
 
-        if (QuickStepsPerk.IsUnlock
+        if (QuickStepsPerk && QuickStepsPerk.IsUnlock
             && QuickStepsPerk.CanUsePerk()
             && !GUIGenericWindow.AnyWindowActive
             && Stand.LockedStand == this

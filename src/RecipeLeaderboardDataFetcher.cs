@@ -108,6 +108,8 @@ public class RecipeLeaderboardDataFetcher
                 }
             }
         }
+
+        CheckIfAllDataFetched();
     }
 
     public RecipeLeaderboardData GetRecipeLeaderboardData(int recipeID)

@@ -2,6 +2,7 @@
  * Player and kitchen input (J4 to J17), driven through the engine stand-in's frames and device
  * input, then the raycaster's filtering rules and the throw charge bounds.
  */
+using System.Linq;
 using CS;
 using CS.CookingSchool;
 using CS.GUI;
@@ -131,6 +132,7 @@ public class PlayerInputTests : KitchenTest
     [Fact]
     public void J7_DistanceStatAddsEachMove()
     {
+        SkillSystem.Initialize(Game.Configurations.Common.Perks.Where(x => !(x is QuickSteps)));
         Player player = Play();
         Vector3 start = player.transform.position;
         EngineHost.SetAxis("MoveHorizontal", 1f);
@@ -449,6 +451,9 @@ public class PlayerInputTests : KitchenTest
         EngineHost.Press("Throw");
         Frames(1);
         Assert.Equal(0.5f, Kis.ThrowForce);
+        for (int i = 0; i < 20; i++)
+            EngineHost.Frame(0.01f);
+        Assert.Equal(0.7f, Kis.ThrowForce, 4);
         Frames(100);
         Assert.Equal(2f, Kis.ThrowForce);
         Assert.Equal(1f, bar.FillAmount);

@@ -269,6 +269,11 @@ public class StandsLightsTests : KitchenTest, IDisposable
         lamp.gameObject.SetActive(false);
         lights.AddAllLightsFromScene();
         Assert.Equal(new[] { second }, lights.LightsToChange);
+        bool baked = false;
+        lights.LightSets[1].LightSets.Add(new SingleLightSet());
+        lights.ChangeSet("Green", () => baked = true);
+        Frames(1);
+        Assert.Equal((3f, true), (second.intensity, baked));
     }
 
     [Fact]
@@ -439,6 +444,12 @@ public class StandsLightsTests : KitchenTest, IDisposable
         fetcher.DiscardCurrentRequests();
         Frames(2);
         Assert.Equal(4, reported.Count);
+        Assert.Null(fetcher.GetRecipeLeaderboardData(1));
+
+        fetcher.FetchRecipesLeaderBoardData(new List<int> { 3 }); // refused, so nothing is awaited
+        new RecipeLeaderboardDataFetcher().FetchRecipesLeaderBoardData(new List<int> { 1 });
+        Frames(2);
+        Assert.False(fetcher.Awaitingdata);
         Assert.Null(fetcher.GetRecipeLeaderboardData(1));
     }
 

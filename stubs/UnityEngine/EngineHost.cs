@@ -58,7 +58,7 @@ public static class EngineHost
         foreach (var o in objects.ToArray()) if (!o.destroyed && o is GameObject) DestroyNow(o);
         objects.Clear(); doomed.Clear(); routines.Clear();
         fixedAccumulator = 0; pointerOverGameObject = false;
-        Time.Reset(); Input.Reset(); Physics.Reset(); RenderSettings.Reset();
+        Time.Reset(); Input.Reset(); Physics.Reset(); RenderSettings.Reset(); Application.Reset();
         Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
         EventSystems.EventSystem.current = null;
     }
@@ -69,6 +69,7 @@ public static class EngineHost
     public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
     public static void SetJoystickNames(params string[] names) => Input.joysticks = names ?? new string[0];
     public static void SetPointerOverGameObject(bool over) => pointerOverGameObject = over;
+    public static void SetFocus(bool focus) => Application.SetFocus(focus);
 
     // ---- objects and messages ----
     internal static void Register(Object o) => objects.Add(o);

@@ -82,6 +82,9 @@ public static class Application
     }
     public static bool isPlaying => true;
     public static int targetFrameRate { get; set; } = -1;
+    public static event Action<bool> focusChanged;
+    internal static void SetFocus(bool focus) => focusChanged?.Invoke(focus);
+    internal static void Reset() => focusChanged = null;
 }
 
 // Each message is one line on standard output; an exception's stack trace goes to standard error.
