@@ -296,7 +296,9 @@ public class OrdersCustomersTests : KitchenTest
         ShowKitchen();
         KitchenScene.BuildSushi();
         EngineHost.Frame();
+        Orders.SetOrderPending(Orders.CreateOrderForSet(Set(1))); // the new game's order, under the saved one's id
         Assert.True(Game.SaveLoadManager.QuickLoad());
+        Assert.Equal(new[] { id }, Orders.GetActiveOrders());
         Assert.Equal(SushiOrderState.Active, State(id));
         Assert.Equal(SushiOrderState.Unknown, State(lone));
         Assert.Equal(remaining, Orders.GetOrderRemainingTime(id));
@@ -318,5 +320,15 @@ public class OrdersCustomersTests : KitchenTest
             Assert.True(Game.SaveLoadManager.QuickLoad());
             Assert.Same(env, Object.FindObjectsOfType<SushiCustomer>().Single(x => x.transform.parent.name == "EnvironmentCustomers"));
         }
+
+        json.SelectToken("$..currentState").Replace((int)SpecialCustomerBehaviourData.State.Leaving);
+        json.SelectToken("$..availableOrdersIds").Replace(new JArray(999)); // a template no longer configured
+        File.WriteAllText(path, json.ToString());
+        Assert.True(Game.SaveLoadManager.QuickLoad());
+        EngineHost.Frame();
+        var leaving = Customer("SpecialCustomers");
+        Run(5f);
+        Assert.True(leaving == null);
+        Assert.NotEqual(-1, Template(Orders.CreateRandomOrderWithUnlockedSet()));
     }
 }

@@ -141,8 +141,9 @@ namespace Sushi
         }
 
         /// <summary>
-        /// Only the two walking states need a MoveTo restarted; the waiting, reacting and leaving
-        /// states are advanced by UpdateBehaviour alone, and Invalid or unknown values throw.
+        /// The two walking states need a MoveTo restarted and leaving its wait for the end of the
+        /// sitting animation; the waiting and reacting states are advanced by UpdateBehaviour alone,
+        /// and Invalid or unknown values throw.
         /// </summary>
         private void HandleStateInitialization()
         {
@@ -159,6 +160,9 @@ namespace Sushi
                 case SpecialCustomerBehaviourData.State.HeadingToFinalDestination:
                     OnStateChangedToMoveToFinalDestination();
                     break;
+                case SpecialCustomerBehaviourData.State.Leaving:
+                    TriggerStandingUp();
+                    break;
                 
                 case SpecialCustomerBehaviourData.State.Invalid:
                 default:
@@ -168,7 +172,6 @@ namespace Sushi
                 case SpecialCustomerBehaviourData.State.WaitingForOrder:
                 case SpecialCustomerBehaviourData.State.Done:
                 case SpecialCustomerBehaviourData.State.ReactingToOrder:
-                case SpecialCustomerBehaviourData.State.Leaving:
                     // do nothing 
                     break;
             }

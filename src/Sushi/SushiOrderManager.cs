@@ -192,6 +192,7 @@ namespace Sushi
         {
             allOrders.Clear();
             availableOrders.Clear();
+            activeOrders.Clear();
 
             foreach (SushiOrder saveDataAllOrder in saveData.allOrders)
             {
@@ -206,8 +207,10 @@ namespace Sushi
                 foreach (int uniqueId in saveData.availableOrdersIds)
                 {
                     // Template ids are resolved against the current configuration in their saved
-                    // order.
-                    availableOrders.Add(allData.GetOrder(uniqueId));
+                    // order; one that no longer exists is left out.
+                    var orderData = allData.GetOrder(uniqueId);
+                    if (orderData != null)
+                        availableOrders.Add(orderData);
                 }
             }
 

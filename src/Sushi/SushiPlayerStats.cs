@@ -78,8 +78,8 @@ namespace Sushi
             this.AssertNotInitialized();
             Game.SaveLoadManager.RegisterToSave(this);
 
-            // TotalExp is not reset here; SetDataFromSave overwrites all of these when a save is
-            // loaded.
+            // SetDataFromSave overwrites all of these when a save is loaded.
+            TotalExp = 0;
             AccumulatedExp = 0;
             CurrentLevel = 0;
             GachaPoints = 0;

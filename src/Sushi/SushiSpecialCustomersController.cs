@@ -121,11 +121,6 @@ namespace Sushi
             CleanupExistingCustomers();
             foreach (var saved in saveData.customers)
             {
-                // The behaviour does not resume standing up, so a customer saved then leaves at once.
-                if (saved.data.currentState == SpecialCustomerBehaviourData.State.Leaving)
-                {
-                    saved.data.currentState = SpecialCustomerBehaviourData.State.HeadingToFinalDestination;
-                }
                 saved.data.targetCheckoutSlot = CheckoutSlots[saved.slotIndex];
                 Spawn(GetCustomer(saved.prefabId, customersProvider), saved.position, saved.rotation, saved.speed, saved.data);
             }
