@@ -1,5 +1,5 @@
 /*
- * The game's start and shared services: J1 start, J2 quick save and load, J3 JSON objects, and the
+ * The game's start and shared services: the start, quick save and load, JSON objects, and the
  * rules they rest on (the initialization queue, the save order).
  */
 using System;
@@ -59,7 +59,7 @@ public class CoreTests : KitchenTest
     }
 
     [Fact]
-    public void J1_StartInitializesEveryServiceAndSceneHooksReachThem()
+    public void StartInitializesEveryServiceAndSceneHooksReachThem()
     {
         Assert.True(Game.Initialized);
         Assert.True(Game.Configurations.Initialized);
@@ -85,7 +85,7 @@ public class CoreTests : KitchenTest
     }
 
     [Fact]
-    public void J2_QuickSaveAndLoadBringsTheStateBack()
+    public void QuickSaveAndLoadBringsTheStateBack()
     {
         ShowKitchen();
         KitchenScene.BuildSushi();
@@ -120,7 +120,7 @@ public class CoreTests : KitchenTest
     }
 
     [Fact]
-    public void J3_JsonObjectsAreSavedAndReadBackWithTheirHooks()
+    public void JsonObjectsAreSavedAndReadBackWithTheirHooks()
     {
         var recipe = new HookedRecipe { JsonID = 42, Name = "Tuna roll", ProductIds = { 4, 5 } };
         JsonSerialization.SerializeAndSaveObject(recipe);

@@ -1,5 +1,5 @@
 /*
- * Sushi orders and customers: J32 orders, J33 special customer, J34 environment customers, the
+ * Sushi orders and customers: orders, the special customer, environment customers, the
  * order timing and reroll rules, and save and load of orders and customers.
  */
 using System;
@@ -99,7 +99,7 @@ public class OrdersCustomersTests : KitchenTest
     }
 
     [Fact]
-    public void J32_OrdersFollowTheirStatesAgainstTheDayClock()
+    public void OrdersFollowTheirStatesAgainstTheDayClock()
     {
         var log = Record();
         Game.CurrentSushiGameService.Recipes.LockRecipe(2);
@@ -188,7 +188,7 @@ public class OrdersCustomersTests : KitchenTest
     }
 
     [Fact]
-    public void J33_SpecialCustomerTakesOrderAndLeaves()
+    public void SpecialCustomerTakesOrderAndLeaves()
     {
         SushiBar();
         int id = PendingOrder();
@@ -248,7 +248,7 @@ public class OrdersCustomersTests : KitchenTest
     }
 
     [Fact]
-    public void J34_EnvironmentCustomerWalksChainLeavesAndIsClearedAtDayEnd()
+    public void EnvironmentCustomerWalksChainLeavesAndIsClearedAtDayEnd()
     {
         ShowKitchen();
         KitchenScene.BuildSushi();

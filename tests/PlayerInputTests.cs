@@ -1,5 +1,5 @@
 /*
- * Player and kitchen input (J4 to J17), driven through the engine stand-in's frames and device
+ * Player and kitchen input, driven through the engine stand-in's frames and device
  * input, then the raycaster's filtering rules and the throw charge bounds.
  */
 using System.Linq;
@@ -72,7 +72,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J4_WalkEasesCoastsSnapsAndLooks()
+    public void WalkEasesCoastsSnapsAndLooks()
     {
         Player player = ShowKitchen();
         player.transform.position = new Vector3(0f, 1.3f, 0f);
@@ -98,7 +98,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J5_RunToggleNeedsQuickSteps()
+    public void RunToggleNeedsQuickSteps()
     {
         Player player = Play();
         SkillSystem.TryGetPerkStatic(out QuickSteps perk);
@@ -116,7 +116,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J6_CrouchEasesCameraDownAndBack()
+    public void CrouchEasesCameraDownAndBack()
     {
         Player player = Play();
         EngineHost.Press("Crouch");
@@ -130,7 +130,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J7_DistanceStatAddsEachMove()
+    public void DistanceStatAddsEachMove()
     {
         SkillSystem.Initialize(Game.Configurations.Common.Perks.Where(x => !(x is QuickSteps)));
         Player player = Play();
@@ -142,7 +142,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J8_AutoThrownItemLeavesHandPastArmLength()
+    public void AutoThrownItemLeavesHandPastArmLength()
     {
         Player player = Play();
         var kept = Hold<Product>(player);
@@ -161,7 +161,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J9_HandHoldsItemsAndBacksUpHoverRange()
+    public void HandHoldsItemsAndBacksUpHoverRange()
     {
         Player player = Play();
         var pan = Hold<Container>(player);
@@ -188,7 +188,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J10_CookingSchoolAllowsOnlyUnlockedAbilities()
+    public void CookingSchoolAllowsOnlyUnlockedAbilities()
     {
         Player player = Play();
         var probe = Put<Probe>(1.5f);
@@ -215,7 +215,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J11_HoverOutlinesAndClicksReachTheClickable()
+    public void HoverOutlinesAndClicksReachTheClickable()
     {
         Play();
         var probe = Put<Probe>(1.5f);
@@ -235,7 +235,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J12_ThrowChargesAndReleases()
+    public void ThrowChargesAndReleases()
     {
         Player player = Play();
         var item = Hold<Product>(player);
@@ -254,7 +254,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J13_RangePickingStepsWithinBoundsOverLooseParts()
+    public void RangePickingStepsWithinBoundsOverLooseParts()
     {
         Player player = Play();
         Put<ProductPart>(1.5f);
@@ -289,7 +289,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J14_MenuOpensPauseMenuUnlessBlocked()
+    public void MenuOpensPauseMenuUnlessBlocked()
     {
         Play();
         GUIGenericWindow menu = GUIKitchen.Me.pauseMenu;
@@ -308,7 +308,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J15_CursorLockDrivesMovement()
+    public void CursorLockDrivesMovement()
     {
         Player player = Play();
         Assert.True(Kis.CursorLocked && !Kis.CursorVisible);
@@ -332,7 +332,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J16_GamepadPollingAndVibration()
+    public void GamepadPollingAndVibration()
     {
         Play();
         EngineHost.SetAxis("MoveVertical", 1f);
@@ -358,7 +358,7 @@ public class PlayerInputTests : KitchenTest
     }
 
     [Fact]
-    public void J17_ClickControlAndHoverRefresh()
+    public void ClickControlAndHoverRefresh()
     {
         Play();
         var probe = Put<Probe>(1.5f);

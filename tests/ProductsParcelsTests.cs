@@ -1,6 +1,6 @@
 /*
- * Sushi products and parcels: J35 blob part, J36 knife cut, J37 product data, J38 sushi piece,
- * J39 tempura, J40 rice blob mixing, J41 sliced piece, J42 parcels, and the rules they rest on.
+ * Sushi products and parcels: the blob part, knife cut, product data, sushi piece, tempura, rice
+ * blob mixing, sliced piece, parcels, and the rules they rest on.
  */
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -132,7 +132,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J35_BlobMeshFollowsQuantity()
+    public void BlobMeshFollowsQuantity()
     {
         Player player = ShowKitchen();
         var blob = Blob<MeshRenderer>(10, 20);
@@ -178,7 +178,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J36_KnifeCutsFishOnBoardIntoSlices()
+    public void KnifeCutsFishOnBoardIntoSlices()
     {
         Owner<FishCuttingBoard>(false);
         var back = Fish(4, 1.3f);
@@ -219,7 +219,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J41_FastCutUpsideDownGivesJaggedSlices()
+    public void FastCutUpsideDownGivesJaggedSlices()
     {
         Owner<Container>(true);
         var fish = CutScene(5);
@@ -239,7 +239,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J37_ProductDataCapturesTempuraAndCutAndClones()
+    public void ProductDataCapturesTempuraAndCutAndClones()
     {
         var part = new GameObject().AddComponent<ProductPart>();
         part.stats = new ProductPartStats { productID = 5, quantity = 2f };
@@ -259,7 +259,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J38_SushiPieceKeepsIngredientsThroughSaveAndLoad()
+    public void SushiPieceKeepsIngredientsThroughSaveAndLoad()
     {
         Player player = ShowKitchen();
         KitchenScene.BuildSushi();
@@ -292,7 +292,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J39_TempuraStateDrivesEventsAndVisuals()
+    public void TempuraStateDrivesEventsAndVisuals()
     {
         var tempura = Tempura();
         var events = Events(tempura);
@@ -329,7 +329,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J40_RiceMixingPlaysClipOfSetupIndex()
+    public void RiceMixingPlaysClipOfSetupIndex()
     {
         var blob = Blob<SkinnedMeshRenderer>(0, 1, 2);
         var animator = blob.gameObject.AddComponent<SimpleAnimator>();
@@ -351,7 +351,7 @@ public class ProductsParcelsTests : KitchenTest
     }
 
     [Fact]
-    public void J42_DoorReceivesPendingParcels()
+    public void DoorReceivesPendingParcels()
     {
         ShowKitchen();
         Factory.RegisterPrefab(6007, () => new GameObject("ParcelBox"));

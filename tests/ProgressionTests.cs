@@ -1,6 +1,6 @@
 /*
- * Sushi progression: J28 experience and levels, J29 gacha, J30 progression integrity, J31
- * catalogue data, and the rules they rest on, on the configuration in src/Data/Sushi.
+ * Sushi progression: experience and levels, gacha, progression integrity, catalogue data, and the
+ * rules they rest on, on the configuration in src/Data/Sushi.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +29,7 @@ public class ProgressionTests : KitchenTest
     }
 
     [Fact]
-    public void J28_ExperienceLevelsUpWithRewardsAndIsSaved()
+    public void ExperienceLevelsUpWithRewardsAndIsSaved()
     {
         ShowSushi();
         var events = new List<string>();
@@ -80,7 +80,7 @@ public class ProgressionTests : KitchenTest
     }
 
     [Fact]
-    public void J29_GachaUnlocksThenUpgradesARecipe()
+    public void GachaUnlocksThenUpgradesARecipe()
     {
         Stats.AddExp(100); // level 1: product 6 makes the rare recipe 14 available
         Stats.GachaPoints = 100;
@@ -138,7 +138,7 @@ public class ProgressionTests : KitchenTest
     }
 
     [Fact]
-    public void J30_IntegrityDropsWhatTheLevelDoesNotGrant()
+    public void IntegrityDropsWhatTheLevelDoesNotGrant()
     {
         ShowSushi();
         var badges = Service.Notifications;
@@ -169,7 +169,7 @@ public class ProgressionTests : KitchenTest
     }
 
     [Fact]
-    public void J31_CatalogueDataComesFromTheConfiguration()
+    public void CatalogueDataComesFromTheConfiguration()
     {
         var supplier = Game.Configurations.Sushi.Progression.Suppliers[1];
         Assert.Equal((2, "supplier_2_icon"), (supplier.Id, supplier.Icon.name));

@@ -1,5 +1,5 @@
 /*
- * Work stands, lights and scene parts: J18 to J27, and the rules they rest on.
+ * Work stands, lights and scene parts, and the rules they rest on.
  */
 using System;
 using System.Collections.Generic;
@@ -92,7 +92,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     private float Emission => mw.baseRenderer.sharedMaterial.GetFloat("_EmissionToggle");
 
     [Fact]
-    public void J18_MicrowaveCountsDownAndHeats()
+    public void MicrowaveCountsDownAndHeats()
     {
         ShowMicrowave();
         Assert.Equal("08:00", mw.globalTimeText.text);
@@ -168,7 +168,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J19_MixerRunsItsCallbacksOnceWithItsSounds()
+    public void MixerRunsItsCallbacksOnceWithItsSounds()
     {
         var mixer = new GameObject("Mixer").AddComponent<MixerStand>();
         int on = 0, off = 0;
@@ -184,7 +184,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J20_SinkIsSavedAndFoundByItsId()
+    public void SinkIsSavedAndFoundByItsId()
     {
         var sinks = new[] { new GameObject("Sink").AddComponent<SinkStand>(), new GameObject("Sink").AddComponent<SinkStand>() };
         int[] ids = sinks.Select(x => ((WorkStandSave)x.SaveYourself()).id).ToArray();
@@ -213,7 +213,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J21_LightSetIsAppliedBakedAndKeptOverSave()
+    public void LightSetIsAppliedBakedAndKeptOverSave()
     {
         ShowKitchen();
         KitchenScene.BuildSushi();
@@ -277,7 +277,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J22_LightSequenceMovesTheSecondaryColourAlong()
+    public void LightSequenceMovesTheSecondaryColourAlong()
     {
         var go = new GameObject("Sequence");
         go.SetActive(false);
@@ -310,7 +310,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J23_GlareIsTheStrongestLiveSurfaceInView()
+    public void GlareIsTheStrongestLiveSurfaceInView()
     {
         ShowKitchen();
         Frames(1);
@@ -328,7 +328,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J24_JointCorrectionsHoldTheChainTogether()
+    public void JointCorrectionsHoldTheChainTogether()
     {
         var root = new GameObject("Chain");
         root.SetActive(false);
@@ -367,7 +367,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J25_AudienceReactsToTheStarsOfAnOrderBroughtOut()
+    public void AudienceReactsToTheStarsOfAnOrderBroughtOut()
     {
         var go = new GameObject("Audience");
         go.SetActive(false);
@@ -397,7 +397,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     }
 
     [Fact]
-    public void J26_LeaderboardItemRegistersToItsSpawnPointAfterSpawn()
+    public void LeaderboardItemRegistersToItsSpawnPointAfterSpawn()
     {
         var point = new GameObject("SpawnPoint").AddComponent<SpawnPoint>();
         var go = new GameObject("Item");
@@ -425,7 +425,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
     private static (int, int, int) Scores(RecipeLeaderboardData d) => (d.topGlobalScore, d.topLocalScore, d.userScore);
 
     [Fact]
-    public void J27_RecipeBoardsMergeIntoOneEntryPerRecipe()
+    public void RecipeBoardsMergeIntoOneEntryPerRecipe()
     {
         UsePlatformData();
         var fetcher = new RecipeLeaderboardDataFetcher();
