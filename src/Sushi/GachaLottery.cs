@@ -167,7 +167,7 @@ namespace Sushi
             {
                 var recipe = rarityData.unavailableRecipes[i];
                 var upgradeLevel = recipesManager.GetRecipeUpgradeLevel(recipe.RecipeId);
-                if (upgradeLevel == 5)
+                if (upgradeLevel == SushiRecipesManager.MaxUpgradeLevel)
                     rarityData.unavailableRecipes.RemoveAt(i);
                 else if (upgradeLevel > 0)
                 {
@@ -192,7 +192,7 @@ namespace Sushi
             {
                 var recipe = rarityData.lockedAvailableRecipes[i];
                 var upgradeLevel = recipesManager.GetRecipeUpgradeLevel(recipe.RecipeId);
-                if (upgradeLevel == 5)
+                if (upgradeLevel == SushiRecipesManager.MaxUpgradeLevel)
                     rarityData.lockedAvailableRecipes.RemoveAt(i);
                 else if (upgradeLevel > 0)
                 {
@@ -207,7 +207,7 @@ namespace Sushi
             for (var i = rarityData.unlockedNotMaxedRecipes.Count - 1; i >= 0; i--)
             {
                 var recipe = rarityData.unlockedNotMaxedRecipes[i];
-                if (recipesManager.GetRecipeUpgradeLevel(recipe.RecipeId) == 5)
+                if (recipesManager.GetRecipeUpgradeLevel(recipe.RecipeId) == SushiRecipesManager.MaxUpgradeLevel)
                     rarityData.unlockedNotMaxedRecipes.RemoveAt(i);
             }
         }
@@ -284,8 +284,8 @@ namespace Sushi
         /// </summary>
         private static float GetRarityWeight(Rarity rarity)
         {
-            if (Game.Configurations.Sushi.Progression.TryGetRarityConfig(rarity, out var rarityData))
-                return rarityData.ChanceWeight;
+            if (Game.Configurations.Sushi.Progression.TryGetRarityConfig(rarity, out var rarityConfig))
+                return rarityConfig.ChanceWeight;
             return 1f;
         }
 

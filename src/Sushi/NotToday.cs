@@ -12,7 +12,7 @@ namespace Sushi
 
         public int UsageLeft => usagesPerDay - usagesSpent;
 
-        public bool CanBeUse => IsUnlock && UsageLeft > 0;
+        public bool CanBeUsed => IsUnlock && UsageLeft > 0;
 
         public void Use()
         {

@@ -76,8 +76,7 @@ namespace Sushi
         private static void UnlockMissingProgressionItems(SummarizedProgression summarizedProgression)
         {
             ProductsManager.Me.UnlockProducts(summarizedProgression.UnlockedIngredients.ToList());
-            var gameService = Game.CurrentSushiGameService;
-            gameService.Recipes.UnlockRecipes(summarizedProgression.UnlockedRecipes);
+            Game.CurrentSushiGameService.Recipes.UnlockRecipes(summarizedProgression.UnlockedRecipes);
         }
 
         private static void RemoveSuperfluousItems(SummarizedProgression summarizedProgression)
@@ -88,8 +87,7 @@ namespace Sushi
             // earlier or at start was removed from this set during calculation.
             foreach (var recipeId in summarizedProgression.LockedRecipes)
             {
-                bool lockRecipe = recipesManager.LockRecipe(recipeId);
-                if (lockRecipe)
+                if (recipesManager.LockRecipe(recipeId))
                 {
                     Notifications.RemoveBadge(BadgeType.SushiRecipe, recipeId);
                     LogRecipe("Removed unlocked recipe, insufficient level: ", recipeId);
@@ -156,7 +154,7 @@ namespace Sushi
             var lockedRecipes = new HashSet<int>();
 
             var config = ProgressionConfig;
-            var progression = Game.CurrentSushiGameService.PlayerStats;
+            var playerStats = Game.CurrentSushiGameService.PlayerStats;
             // Rewards for levels up to and including the current one count as unlocked, later ones
             // as locked. Example: at level 3 with MaxLevel 10, rewards of levels 0–3 are unlocked
             // and 4–9 are locked.
@@ -164,7 +162,7 @@ namespace Sushi
             {
                 if (!ProgressionConfig.TryGetRewards(i, out var rewards))
                     continue;
-                if (i <= progression.CurrentLevel)
+                if (i <= playerStats.CurrentLevel)
                     AddRecipesAndIngredients(rewards, unlockedIngredients, unlockedRecipes);
                 else
                     AddRecipesAndIngredients(rewards, lockedIngredients, lockedRecipes);
@@ -176,7 +174,7 @@ namespace Sushi
             lockedRecipes.RemoveRange(unlockedRecipes);
 
 
-            return new SummarizedProgression(progression.CurrentLevel, unlockedIngredients, lockedIngredients,
+            return new SummarizedProgression(playerStats.CurrentLevel, unlockedIngredients, lockedIngredients,
                 unlockedRecipes, lockedRecipes);
         }
 

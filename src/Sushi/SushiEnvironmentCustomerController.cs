@@ -69,7 +69,7 @@ namespace Sushi
             // phase has not reached its time limit.
             yield return new WaitUntil(() => timeService.Initialized && 
                                              timeService.CurrentPhase == SushiDayPhase.Regular && 
-                                             !timeService.CurrentDayPhaseReachedTimeLimited());
+                                             !timeService.CurrentDayPhaseReachedTimeLimit());
             
             yield return new WaitForSeconds(customersConfig.GetRandomEnvironmentCustomerSpawnInterval());
 
@@ -161,9 +161,8 @@ namespace Sushi
             }
             
             var saveData = (SaveData) data;
-            // IsSaveValid returns true when the data is unusable, and in that case nothing is
-            // loaded and current customers stay.
-            if (IsSaveValid(saveData))
+            // When the data is unusable nothing is loaded and current customers stay.
+            if (IsSaveInvalid(saveData))
             {
                 return;
             }
@@ -189,12 +188,12 @@ namespace Sushi
 
             // The saved customer is skipped when its chain no longer exists or is already taken;
             // on success the chain is marked occupied.
-            if (!TrySetCorrectPoi(behaviourData, out var setPOIs))
+            if (!TrySetCorrectPoi(behaviourData, out var chain))
             {
                 return;
             }
 
-            var behaviour = new EnvironmentCustomerBehaviour(behaviourData, OnBehaviourCompleted, setPOIs);
+            var behaviour = new EnvironmentCustomerBehaviour(behaviourData, OnBehaviourCompleted, chain);
         
             var customer = GetCustomer(prefabId, customersProvider);
             customer.Init(position, rotation, transform, speed, behaviour, OnCustomerReachedFinalDestination);
@@ -229,7 +228,7 @@ namespace Sushi
         /// Returns true for unusable data, meaning null collections or differing lengths; each
         /// check logs its own error.
         /// </summary>
-        private static bool IsSaveValid(SaveData data)
+        private static bool IsSaveInvalid(SaveData data)
         {
             if (!CheckCollectionsNonNull(data)) return true;
 
@@ -255,7 +254,7 @@ namespace Sushi
         /// </summary>
         private static bool IsSaveDataTypeValid(ISushiCustomersControllerSaveData data)
         {
-            if (data is SaveData correctType)
+            if (data is SaveData)
             {
                 return true;
             }

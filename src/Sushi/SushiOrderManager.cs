@@ -194,13 +194,13 @@ namespace Sushi
             availableOrders.Clear();
             activeOrders.Clear();
 
-            foreach (SushiOrder saveDataAllOrder in saveData.allOrders)
+            foreach (SushiOrder savedOrder in saveData.allOrders)
             {
                 // TryAdd keeps the first order seen for an id and ignores later duplicates.
-                allOrders.TryAdd(saveDataAllOrder.OrderUniqueId, saveDataAllOrder);
+                allOrders.TryAdd(savedOrder.OrderUniqueId, savedOrder);
             }
 
-            var allData = Game.Configurations.Sushi.Orders;
+            var ordersConfig = Game.Configurations.Sushi.Orders;
 
             if (saveData.availableOrdersIds != null)
             {
@@ -208,7 +208,7 @@ namespace Sushi
                 {
                     // Template ids are resolved against the current configuration in their saved
                     // order; one that no longer exists is left out.
-                    var orderData = allData.GetOrder(uniqueId);
+                    var orderData = ordersConfig.GetOrder(uniqueId);
                     if (orderData != null)
                         availableOrders.Add(orderData);
                 }
@@ -216,7 +216,7 @@ namespace Sushi
 
             foreach (var sushiOrder in allOrders.Values)
             {
-                var actualOrderData = allData.GetOrder(sushiOrder.DataUniqueId);
+                var actualOrderData = ordersConfig.GetOrder(sushiOrder.DataUniqueId);
 
                 if (actualOrderData != null)
                 {
@@ -226,7 +226,7 @@ namespace Sushi
                 {
                     // When a saved template id no longer exists in the configuration, the order
                     // keeps its id and state but takes a random template.
-                    sushiOrder.Data = allData.Orders.RandomElement();
+                    sushiOrder.Data = ordersConfig.Orders.RandomElement();
                 }
 
 
@@ -329,14 +329,14 @@ namespace Sushi
             {
                 availableOrders.Clear();
 
-                var sets = Game.Configurations.Sushi.Orders.Orders;
+                var orderTemplates = Game.Configurations.Sushi.Orders.Orders;
                 var recipes = Game.CurrentSushiGameService.Recipes;
 
-                foreach (var set in sets)
+                foreach (var orderData in orderTemplates)
                 {
-                    if (recipes.IsUnlocked(set.Set))
+                    if (recipes.IsUnlocked(orderData.Set))
                     {
-                        availableOrders.Add(set);
+                        availableOrders.Add(orderData);
                     }
                 }
             }
@@ -467,7 +467,7 @@ namespace Sushi
         /// </summary>
         public bool CanRerollOrder(int orderUniqueId)
         {
-            if (!SkillSystem.TryGetPerkUnlockedStatic(out NotToday notTodayPerk) || (!GameManager.Me.IsSandboxMode && !notTodayPerk.CanBeUse))
+            if (!SkillSystem.TryGetPerkUnlockedStatic(out NotToday notTodayPerk) || (!GameManager.Me.IsSandboxMode && !notTodayPerk.CanBeUsed))
             {
                 return false;
             }
@@ -505,7 +505,7 @@ namespace Sushi
                 throw new InvalidOperationException("Can't reroll order if not active!");
             }
 
-            if (!SkillSystem.TryGetPerkUnlockedStatic(out NotToday notTodayPerk) || (!GameManager.Me.IsSandboxMode && !notTodayPerk.CanBeUse))
+            if (!SkillSystem.TryGetPerkUnlockedStatic(out NotToday notTodayPerk) || (!GameManager.Me.IsSandboxMode && !notTodayPerk.CanBeUsed))
             {
                 throw new InvalidOperationException("Can't reroll order because perk is not unlocked or is used for today.");
             }

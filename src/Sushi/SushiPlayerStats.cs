@@ -81,7 +81,7 @@ namespace Sushi
             // SetDataFromSave overwrites all of these when a save is loaded.
             TotalExp = 0;
             AccumulatedExp = 0;
-            CurrentLevel = 0;
+            CurrentLevel = START_LEVEL;
             GachaPoints = 0;
             PerkPoints = 0;
             GuaranteedPrizeAccumulatedCoins = 0;

@@ -24,8 +24,7 @@ namespace Sushi
             // This property pattern is true only when the owner is a SushiPlateContainer whose
             // containerInCheckout is true. Returning early skips the default click handling in
             // base.OnLeftClick.
-            var isRiceCookerInCheckout = Owner is SushiPlateContainer {containerInCheckout: true};
-            if (isRiceCookerInCheckout)
+            if (Owner is SushiPlateContainer {containerInCheckout: true})
             {
                 return;
             }

@@ -51,8 +51,7 @@ namespace Sushi
             
             for (int i = 0; i < sushiSetElements.Count; i++)
             {
-                SushiSetElement setElement = sushiSetElements[i];
-                count += setElement.ProductCount;
+                count += sushiSetElements[i].ProductCount;
             }
 
             return count;

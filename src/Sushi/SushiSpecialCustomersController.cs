@@ -62,7 +62,7 @@ namespace Sushi
                 yield return new WaitForSeconds(customersConfig.SpecialCustomerSpawnInterval);
                 yield return new WaitUntil(() => timeService.Initialized &&
                                                  timeService.CurrentPhase == SushiDayPhase.Regular &&
-                                                 !timeService.CurrentDayPhaseReachedTimeLimited() &&
+                                                 !timeService.CurrentDayPhaseReachedTimeLimit() &&
                                                  orders.CanCreateOrderWithUnlockedSet() &&
                                                  CheckoutSlots.Any(x => !x.IsOccupied));
                 var (spawnPoint, finalDestination) = customersProvider.GetRandomMovementSetup();

@@ -74,7 +74,7 @@ namespace Sushi
             phaseStartTime = data.phaseStartTime;
         }
 
-        public bool CurrentDayPhaseReachedTimeLimited()
+        public bool CurrentDayPhaseReachedTimeLimit()
         {
             return TimeLimitEnabled && DayRealtimeSeconds - phaseStartTime >=
                 Game.Configurations.Sushi.Customers.GetDayPhaseLength(CurrentPhase);
@@ -90,7 +90,7 @@ namespace Sushi
             while (true)
             {
                 DayRealtimeSeconds += Time.deltaTime;
-                if (CurrentDayPhaseReachedTimeLimited())
+                if (CurrentDayPhaseReachedTimeLimit())
                 {
                     EndPhase();
                 }
