@@ -82,7 +82,7 @@ public class JointCorrections : MonoBehaviour
 
         BonesRigidbodies.ForEach((value) =>
         {
-            value.sleepThreshold = SleepTreshold;
+            value.sleepThreshold = SleepThreshold;
         });
     }
 
@@ -107,7 +107,7 @@ public class JointCorrections : MonoBehaviour
         IsSet = true;
     }
 
-    public const float SleepTreshold = 0.2f;
+    public const float SleepThreshold = 0.2f;
 
     /// <summary>
     /// True when bone i is no farther from bone i+1 than its recorded gap, so a shorter gap counts

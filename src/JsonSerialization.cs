@@ -29,14 +29,12 @@ public class JsonSerialization
     /// </summary>
     public static Recipe DeserializeRecipe(string json)
     {
-        var value = JsonConvert.DeserializeObject<Recipe>(json);
-
-        return value;
+        return JsonConvert.DeserializeObject<Recipe>(json);
     }
 
-    public static T DeserializeObject<T>(string o) where T : JsonSerializable
+    public static T DeserializeObject<T>(string json) where T : JsonSerializable
     {
-        var value = JsonConvert.DeserializeObject<T>(o);
+        var value = JsonConvert.DeserializeObject<T>(json);
 
         value.AfterDeserialize();
 
@@ -47,8 +45,6 @@ public class JsonSerialization
     {
         o.BeforeSerialize();
 
-        var value = JsonConvert.SerializeObject(o);
-
-        return value;
+        return JsonConvert.SerializeObject(o);
     }
 }

@@ -31,12 +31,12 @@ public class KitchenAudienceReactionTrigger : MonoBehaviour
 
     private void AttachToEvents()
     {
-        CheckoutStand.OnBringOutOrder += CheckoutStandonBringOutOrder;
+        CheckoutStand.OnBringOutOrder += CheckoutStand_OnBringOutOrder;
     }
 
     private void DetachFromEvents()
     {
-        CheckoutStand.OnBringOutOrder -= CheckoutStandonBringOutOrder;
+        CheckoutStand.OnBringOutOrder -= CheckoutStand_OnBringOutOrder;
     }
 
     /// <summary>
@@ -44,13 +44,13 @@ public class KitchenAudienceReactionTrigger : MonoBehaviour
     /// and one is negative, and a neutral threshold at or above the positive one leaves neutral
     /// unreachable.
     /// </summary>
-    private void CheckoutStandonBringOutOrder(RecipeScoreData recipeHistory)
+    private void CheckoutStand_OnBringOutOrder(RecipeScoreData score)
     {
-        if (recipeHistory.stars >= DishCheckoutData.PositiveReactionMinimumStarCount)
+        if (score.stars >= DishCheckoutData.PositiveReactionMinimumStarCount)
         {
             KitchenAudience.TriggerPositiveReaction();
         }
-        else if (recipeHistory.stars >= DishCheckoutData.NeutralReactionMinimumStarCount)
+        else if (score.stars >= DishCheckoutData.NeutralReactionMinimumStarCount)
         {
             KitchenAudience.TriggerNeutralReaction();
         }

@@ -53,7 +53,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
     public Clickable lastHoveredCustomOutlineClickable;
 
     public Vector3 hoveredHitPoint { get; private set; }
-    public Vector3 temphoveredHitPoint { get; private set; }
+    public Vector3 hoveredCustomOutlineHitPoint { get; private set; }
 
     public bool IsLocked { get; set; }
 
@@ -400,7 +400,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
         if (hoveredClickable != lastHoveredClickable)
             RefreshHover();
         hoveredCustomOutlineClickable = customClickableHit.clickable;
-        temphoveredHitPoint = customClickableHit.hitPoint;
+        hoveredCustomOutlineHitPoint = customClickableHit.hitPoint;
         if (hoveredCustomOutlineClickable != lastHoveredCustomOutlineClickable)
             RefreshCustomHover();
     }
@@ -503,11 +503,11 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
                     // Copied to a local so the throw queued for next frame uses the charge reached
                     // now, not a later value of the field.
                     var forceMod = throwForce;
-                    Game.Coroutines.StartWaitForNextFrame(() => LanleTix.Singleton<ActionsManager>.Me.Throw(toThrow, Camera.main.transform.forward, true, forceMod));
+                    Game.Coroutines.StartWaitForNextFrame(() => ActionsManager.Me.Throw(toThrow, Camera.main.transform.forward, true, forceMod));
                 }
                 else
                 {
-                    LanleTix.Singleton<ActionsManager>.Me.Throw(Player.Me.ActiveMovable);
+                    ActionsManager.Me.Throw(Player.Me.ActiveMovable);
                 }
             }
         }
@@ -542,7 +542,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
         float range = 2f;
         LongRange longRangePerk;
         if (SkillSystem.TryGetPerkStatic(out longRangePerk) && longRangePerk.IsUnlock)
-            range *= PerksConstants.Me.LongRangeMultipler;
+            range *= PerksConstants.Me.LongRangeMultiplier;
         if (HoverIsLocked)
             range = 0;
         return range;
@@ -626,7 +626,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
     public void TryOpenPauseMenu()
     {
         if (Game.Input.Menu.GetButtonDown(false) && PhotoModeEffects.Me.PhotoModeEnabled == false
-            && GUIGenericWindow.AnyWindowActive == false && LanleTix.Singleton<ContextStrategyController>.Me.IsUseContextControll == false 
+            && GUIGenericWindow.AnyWindowActive == false && ContextStrategyController.Me.IsUseContextControll == false 
             && CameraLocking.LockedOrLocking == false)
         {
             GUIKitchen.Me.pauseMenu.OpenWindow();
@@ -641,7 +641,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
         hoveredRangeClickables.Clear();
         if (LanleTix.Extensions.IsNot<SliceContainer>(Stand.LockedStand))
         {
-            if ((LanleTix.Singleton<PhotoModeEffects>.Me == null || !LanleTix.Singleton<PhotoModeEffects>.Me.PhotoModeEnabled))
+            if ((PhotoModeEffects.Me == null || !PhotoModeEffects.Me.PhotoModeEnabled))
             {
                 if (lastHoveredCustomOutlineClickable != null)
                     lastHoveredCustomOutlineClickable.OnHover(false, false);
@@ -659,7 +659,7 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
     public void RefreshHover(float newHoverRange = -1f)
     {
         hoveredRangeClickables.Clear();
-        if (LanleTix.Extensions.IsNot<SliceContainer>(Stand.LockedStand) && !LanleTix.Singleton<PhotoModeEffects>.Me.PhotoModeEnabled)
+        if (LanleTix.Extensions.IsNot<SliceContainer>(Stand.LockedStand) && !PhotoModeEffects.Me.PhotoModeEnabled)
         {
             if (lastHoveredClickable != null)
                 lastHoveredClickable.OnHover(false, false);
@@ -722,10 +722,10 @@ public class KitchenInputService : IKitchenInputService, IKitchenService, Initia
 
     private bool IsInPlayerHandRecursive(IMovable movable)
     {
-        if (Player.Me.ActiveMovable == (IMovable) movable)
+        if (Player.Me.ActiveMovable == movable)
             return true;
         return movable is Container && movable.PhysicsController.ContainsTriggerContainer != null
-                                  && IsInPlayerHandRecursive((IMovable) movable.PhysicsController.ContainsTriggerContainer);
+                                  && IsInPlayerHandRecursive(movable.PhysicsController.ContainsTriggerContainer);
     }
 
     /// <summary>

@@ -136,7 +136,7 @@ public class KitchenInputServiceRaycaster
 
         for (int i = 0; i < sortedHits.Count; i++)
         {
-            if (!sortedHits[i].collider.CompareTag("IgnoreByKitchenInput"))
+            if (!sortedHits[i].collider.CompareTag(KitchenInputService.IgnoreTag))
             {
                 hitPoint = sortedHits[i].point;
                 break;

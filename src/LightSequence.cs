@@ -44,9 +44,7 @@ public class LightSequence : MonoBehaviour
 
         for (int i = 0; i < lightsRenderers.Length; i++)
         {
-            Renderer renderer = lightsRenderers[i];
-
-            SetEmissionColor(renderer, primaryColor);
+            SetEmissionColor(lightsRenderers[i], primaryColor);
         }
 
         waitInterval = new WaitForSeconds(interval);
@@ -70,9 +68,7 @@ public class LightSequence : MonoBehaviour
         {
             for (int i = 0; i < lightsRenderers.Length; i++)
             {
-                Renderer renderer = lightsRenderers[i];
-
-                SetEmissionColor(renderer, primaryColor);
+                SetEmissionColor(lightsRenderers[i], primaryColor);
             }
 
             return;

@@ -96,7 +96,7 @@ public class LightSetManager : MonoBehaviour, ISaveable
     /// </summary>
     public void ChangeSet(string name, System.Action onFinished = null)
     {
-        currentLightSet = GetCurrentLightSet(name);
+        currentLightSet = FindLightSet(name);
 
         RenderSettings.ambientLight = currentLightSet.Ambient;
         RenderSettings.skybox = currentLightSet.Skybox;
@@ -108,7 +108,7 @@ public class LightSetManager : MonoBehaviour, ISaveable
 
         SetLights(currentLightSet);
 
-        SetEmmissives(currentLightSet);
+        SetEmissives(currentLightSet);
 
         kitchenSceneSetter.StartBakingDecoration(onFinished);
     }
@@ -119,7 +119,7 @@ public class LightSetManager : MonoBehaviour, ISaveable
     /// </summary>
     public void ChangeAmbientLight(string name)
     {
-        currentLightSet = GetCurrentLightSet(name);
+        currentLightSet = FindLightSet(name);
         RenderSettings.ambientLight = currentLightSet.Ambient;
     }
 
@@ -127,7 +127,7 @@ public class LightSetManager : MonoBehaviour, ISaveable
     /// Returns null when no sets exist; otherwise it returns the first set whose Name matches, or
     /// else the first set.
     /// </summary>
-    private LightSet GetCurrentLightSet(string name)
+    private LightSet FindLightSet(string name)
     {
         if (LightSets == null || !LightSets.Any())
         {
@@ -172,7 +172,7 @@ public class LightSetManager : MonoBehaviour, ISaveable
         }
     }
 
-    private void SetEmmissives(LightSet lightSet)
+    private void SetEmissives(LightSet lightSet)
     {
         foreach (var change in lightSet.EmmisiveToChange)
         {
@@ -220,12 +220,10 @@ public class LightSetManager : MonoBehaviour, ISaveable
     /// </summary>
     public ISavePack SaveYourself()
     {
-        LightSetManagerSave save = new LightSetManagerSave()
+        return new LightSetManagerSave()
         {
             DayTimeName = currentLightSet == null ? LightSets[0].Name : currentLightSet.Name
         };
-
-        return save;
     }
 
     public class LightSetManagerSave : ISavePack

@@ -28,11 +28,11 @@ public class LightSurfacePseudoHDR : MonoBehaviour
         {
             if (created.Count > 0)
             { 
-                var v = created.Max(x => x.Illumination);
+                var maxIllumination = created.Max(x => x.Illumination);
                 // Values under 0.05 are reported as zero, so faint glare counts as none.
-                if (v < 0.05f)
+                if (maxIllumination < 0.05f)
                     return 0;
-                return v;
+                return maxIllumination;
             }
             
             return 0;
@@ -94,9 +94,7 @@ public class LightSurfacePseudoHDR : MonoBehaviour
 
             // Scaled by 10, divided by the distance factor and clamped to 0..1 before the
             // multiplier is applied.
-            var illumination = Mathf.Clamp01(metricForView * 10 / distanceFactor) * intensityMultiplier;
-
-            return illumination;
+            return Mathf.Clamp01(metricForView * 10 / distanceFactor) * intensityMultiplier;
         }
     }
 

@@ -207,7 +207,7 @@ public class MicrowaveStand : WorkStand, IHeater
         StopBlink();
     }
 
-    private void TimeSwitch_OnSwitchMode(int obj)
+    private void TimeSwitch_OnSwitchMode(int mode)
     {
         // Set when the door is replaced; the next time switch event is swallowed once instead of
         // adding time.
@@ -224,17 +224,17 @@ public class MicrowaveStand : WorkStand, IHeater
         StopBlink();
     }
 
-    private void Door_OnSwitchMode(int obj)
+    private void Door_OnSwitchMode(int mode)
     {
         StopBlink();
         // Mode 1 types the door label over half a second; any other mode types it away.
-        doorText.DOText(obj == 1 ? "door op." : "", 0.5f);
+        doorText.DOText(mode == 1 ? "door op." : "", 0.5f);
     }
 
-    private void PowerSwitch_OnSwitchMode(int obj)
+    private void PowerSwitch_OnSwitchMode(int mode)
     {
         // Marks the chosen power level in red; modes outside 0 to 2 leave the labels as they are.
-        switch (obj)
+        switch (mode)
         {
             case 0:
                 loText.DOColor(Color.red, 0.2f);
@@ -349,13 +349,13 @@ public class MicrowaveStand : WorkStand, IHeater
         }
     }
 
-    private void OnMainDoorDestroy(GameObject wd)
+    private void OnMainDoorDestroy(GameObject replacementDoor)
     {
         ignoreSwitch = true;
         // Rewires to the replacement object, so later door events and later destructions still
         // reach this stand.
-        door = wd.GetComponent<Door>();
-        DoorDestruction = wd.GetComponent<DoorDestruction>();
+        door = replacementDoor.GetComponent<Door>();
+        DoorDestruction = replacementDoor.GetComponent<DoorDestruction>();
         DoorDestruction.onDoorDestroy += OnMainDoorDestroy;
         door.OnSwitchMode += Door_OnSwitchMode;
         Stop();

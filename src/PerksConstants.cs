@@ -11,6 +11,6 @@ public class PerksConstants
     [SerializeField] private float longRangeMultipler = 1f;
     [SerializeField] private float quickStepsMultipler = 1f;
 
-    public float LongRangeMultipler => longRangeMultipler;
-    public float QuickStepsMultipler => quickStepsMultipler;
+    public float LongRangeMultiplier => longRangeMultipler;
+    public float QuickStepsMultiplier => quickStepsMultipler;
 }

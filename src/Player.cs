@@ -329,7 +329,7 @@ public class Player : WorkStand
         hoverRange = Mathf.Clamp(hoverRange, 0, maxHoverRange);
 
         // An empty hand or superhot mode pins the range at zero.
-        if (ActiveMovable.IsNull() || Singleton<GameManager>.Me.GameStateHasFlag(GameState.SuperhotMode))
+        if (ActiveMovable.IsNull() || GameManager.Me.GameStateHasFlag(GameState.SuperhotMode))
         {
             hoverRange = 0;
         }
@@ -341,9 +341,9 @@ public class Player : WorkStand
 
     private void FixedUpdate()
     {
-        if (!Singleton<AchievementsManager>.Me.isRunning && currentWalkAcc != 0)
+        if (!AchievementsManager.Me.isRunning && currentWalkAcc != 0)
         {
-            Singleton<AchievementsManager>.Me.ExecuteEvent(AchievementsManager.Action.Run, null);
+            AchievementsManager.Me.ExecuteEvent(AchievementsManager.Action.Run, null);
         }
 
         // Runs before the input check, so the camera keeps easing to standing or crouching height
@@ -353,23 +353,23 @@ public class Player : WorkStand
         {
             return;
         }
-        Transform walkCamTran = transform;
-        float speed; float ce;
-        GetInput(out speed, out ce);
+        Transform playerTransform = transform;
+        float speed; float curveEvaluate;
+        GetInput(out speed, out curveEvaluate);
 
         if (QuickStepsPerk && QuickStepsPerk.IsUnlock)
         {
             // The perk raises base speed whenever it is unlocked; running multiplies the move
             // again.
-            speed *= PerksConstants.Me.QuickStepsMultipler;
+            speed *= PerksConstants.Me.QuickStepsMultiplier;
         }
 
         CurrentSpeed = speed;
 
-        Vector3 forward = walkCamTran.forward * m_Input.y + walkCamTran.right * m_Input.x;
+        Vector3 forward = playerTransform.forward * m_Input.y + playerTransform.right * m_Input.x;
 
         RaycastHit hitInfo;
-        if (Physics.SphereCast(walkCamTran.position, m_CharacterController.radius, Vector3.down, out hitInfo,
+        if (Physics.SphereCast(playerTransform.position, m_CharacterController.radius, Vector3.down, out hitInfo,
                                m_CharacterController.height / 2f, ignoredOnMove, QueryTriggerInteraction.Ignore))
         {
             // When ground is found, the direction follows the slope and is normalized, so input
@@ -383,7 +383,7 @@ public class Player : WorkStand
         {
             // For example, speed 20 (1000 × 0.02 × 1) at full acceleration gives 1 × 20 × 0.005 /
             // 0.02 = 5, which the clamp below cuts to 2.5.
-            var rMag = (ce * speed * 0.005f / dt);
+            var rMag = (curveEvaluate * speed * 0.005f / dt);
             m_MoveDir.x = forward.x * rMag;
             m_MoveDir.z = forward.z * rMag;
 
@@ -399,7 +399,7 @@ public class Player : WorkStand
         {
             if (IsRunning)
             {
-                m_CollisionFlags = m_CharacterController.Move(m_MoveDir * (dt * PerksConstants.Me.QuickStepsMultipler));
+                m_CollisionFlags = m_CharacterController.Move(m_MoveDir * (dt * PerksConstants.Me.QuickStepsMultiplier));
             }
             else
             {
@@ -425,7 +425,7 @@ public class Player : WorkStand
 
                     if (IsRunning)
                     {
-                        m_CollisionFlags = m_CharacterController.Move(calculatedDir * (currentWalkAcc * dt * PerksConstants.Me.QuickStepsMultipler));
+                        m_CollisionFlags = m_CharacterController.Move(calculatedDir * (currentWalkAcc * dt * PerksConstants.Me.QuickStepsMultiplier));
                     }
                     else
                     {
@@ -441,7 +441,7 @@ public class Player : WorkStand
                     // currentWalkAcc from the deceleration curve.
                     if (IsRunning)
                     {
-                        m_CollisionFlags = m_CharacterController.Move(m_lastMoveDir * (currentWalkAcc * dt * PerksConstants.Me.QuickStepsMultipler));
+                        m_CollisionFlags = m_CharacterController.Move(m_lastMoveDir * (currentWalkAcc * dt * PerksConstants.Me.QuickStepsMultiplier));
                     }
                     else
                     {
@@ -519,17 +519,17 @@ public class Player : WorkStand
             tempInput *= 0.04f;
         }
 
-        float sr = tempInput.sqrMagnitude;
+        float inputSqrMagnitude = tempInput.sqrMagnitude;
 
-        float min = Mathf.Sqrt(vertical * vertical + horizontal * horizontal);
+        float inputMagnitude = Mathf.Sqrt(vertical * vertical + horizontal * horizontal);
         // A keyboard diagonal gives √2, which is capped to 1 so diagonal speed matches straight
         // speed.
-        if (min > 1f) min = 1f;
+        if (inputMagnitude > 1f) inputMagnitude = 1f;
 
-        speed = m_WalkSpeed * Time.fixedDeltaTime * min;
+        speed = m_WalkSpeed * Time.fixedDeltaTime * inputMagnitude;
 
         curveEvaluate = 0;
-        if (sr <= 0)
+        if (inputSqrMagnitude <= 0)
         {
             // Without input the deceleration timer rises and the acceleration timer mirrors it, so
             // moving again resumes the curve from the matching point.
@@ -561,7 +561,7 @@ public class Player : WorkStand
             m_Input = tempInput;
 
             //normalize input if it exceeds 1 in combined length:
-            if (sr > 1)
+            if (inputSqrMagnitude > 1)
             {
                 m_Input.Normalize();
             }

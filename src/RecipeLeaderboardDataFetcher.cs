@@ -35,7 +35,7 @@ public class RecipeLeaderboardDataFetcher
     /// <summary>
     /// True while accepted requests outnumber delivered ones; the empty setter has no effect.
     /// </summary>
-    public bool Awaitingdata { get { return numberOfRequestsMade != numberOfRequestsDelivered; } private set { } }
+    public bool AwaitingData { get { return numberOfRequestsMade != numberOfRequestsDelivered; } private set { } }
 
     private void ReInit()
     {
@@ -67,7 +67,7 @@ public class RecipeLeaderboardDataFetcher
     /// With forcePreviousStop false, new requests add to the running counts and stored data, and
     /// the new onComplete replaces the previous one for every pending answer.
     /// </summary>
-    public void FetchRecipesLeaderBoardData(List<int> leaderecipeIds, System.Action<RecipeLeaderboardData> onComplete = null, bool forcePreviousStop = true)
+    public void FetchRecipesLeaderBoardData(List<int> recipeIds, System.Action<RecipeLeaderboardData> onComplete = null, bool forcePreviousStop = true)
     {
         if (forcePreviousStop)
         {
@@ -79,7 +79,7 @@ public class RecipeLeaderboardDataFetcher
         GamingPlatformManager.Leaderboards.LeaderboardRequested -= HandleRecipeLeaderboardData;
         GamingPlatformManager.Leaderboards.LeaderboardRequested += HandleRecipeLeaderboardData;
 
-        foreach (int recipeID in leaderecipeIds)
+        foreach (int recipeID in recipeIds)
         {
             GPLeaderboardRequest[] lbRequests = new GPLeaderboardRequest[]
             {
@@ -100,7 +100,7 @@ public class RecipeLeaderboardDataFetcher
             for (int j = 0; j < lbRequests.Length; ++j)
             {
                 // Only accepted requests are counted, so a refused one is never awaited and cannot
-                // keep Awaitingdata true.
+                // keep AwaitingData true.
                 if (GamingPlatformManager.Leaderboards.RequestLeaderboard(lbRequests[j]))
                 {
                     currentRequests.Add(recipeID);
@@ -126,7 +126,7 @@ public class RecipeLeaderboardDataFetcher
 
     private void CheckIfAllDataFetched()
     {
-        if (Awaitingdata == false)
+        if (AwaitingData == false)
         {
             Debug.Log("RecipeLeaderboardDataFetched");
             GamingPlatformManager.Leaderboards.LeaderboardRequested -= HandleRecipeLeaderboardData;
@@ -137,11 +137,11 @@ public class RecipeLeaderboardDataFetcher
     /// Every event counts as a delivery, even when the board is null or its id does not parse as a
     /// recipe board.
     /// </summary>
-    private void HandleRecipeLeaderboardData(GPLeaderboard obj)
+    private void HandleRecipeLeaderboardData(GPLeaderboard leaderboard)
     {
-        if (obj != null)
+        if (leaderboard != null)
         {
-            int parsedRecipeID = LeaderboardsManager.ParseRecipeLeaderboardKey(obj.Id);
+            int parsedRecipeID = LeaderboardsManager.ParseRecipeLeaderboardKey(leaderboard.Id);
 
             if (parsedRecipeID != -1)
             {
@@ -162,31 +162,31 @@ public class RecipeLeaderboardDataFetcher
                 RecipeLeaderboardData data = recipesData.First(d => { return d.recipeID == parsedRecipeID; });
 
 
-                if (obj.Scores.Count > 0)
+                if (leaderboard.Scores.Count > 0)
                 {
                     // The player's own score is taken from any board that lists them; if they are
                     // absent, the earlier value stays.
-                    if (obj.Scores.Any(score => { return score.PlayerId == GamingPlatformManager.UserInformation.GetUserId(); }))
+                    if (leaderboard.Scores.Any(score => { return score.PlayerId == GamingPlatformManager.UserInformation.GetUserId(); }))
                     {
-                        data.userScore = (int)obj.Scores.First(score => { return score.PlayerId == GamingPlatformManager.UserInformation.GetUserId(); }).Score;
+                        data.userScore = (int)leaderboard.Scores.First(score => { return score.PlayerId == GamingPlatformManager.UserInformation.GetUserId(); }).Score;
                     }
 
-                    int newUserScore = data.userScore;
+                    int newTopLocal = data.userScore;
                     // The best score among entries marked Local becomes the candidate; when there
                     // is no such entry, the player's score is used instead.
-                    if (obj.Scores.Any(user => { return user.PlayerRelationToUser == GPUserRelation.Local; }))
+                    if (leaderboard.Scores.Any(score => { return score.PlayerRelationToUser == GPUserRelation.Local; }))
                     {
-                        newUserScore = (int)obj
-                            .Scores.Where(user => { return user.PlayerRelationToUser == GPUserRelation.Local; })
-                            .Max(userScores => { return userScores.Score; });
+                        newTopLocal = (int)leaderboard
+                            .Scores.Where(score => { return score.PlayerRelationToUser == GPUserRelation.Local; })
+                            .Max(score => { return score.Score; });
                     }
 
                     // Scores only grow, because each is the max of the stored value and the new
                     // one. Example: a global board with top 900 followed by a local board with top
                     // 400 leaves topGlobalScore at 900.
-                    data.topLocalScore = Mathf.Max(data.topLocalScore, newUserScore);
+                    data.topLocalScore = Mathf.Max(data.topLocalScore, newTopLocal);
 
-                    int newTopGlobal = (int)obj.Scores.Max(userScores => { return userScores.Score; });
+                    int newTopGlobal = (int)leaderboard.Scores.Max(score => { return score.Score; });
                     data.topGlobalScore = Mathf.Max(data.topGlobalScore, newTopGlobal);
                 }
 

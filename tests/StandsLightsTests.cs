@@ -431,10 +431,10 @@ public class StandsLightsTests : KitchenTest, IDisposable
         var fetcher = new RecipeLeaderboardDataFetcher();
         var reported = new List<int>();
         fetcher.FetchRecipesLeaderBoardData(new List<int> { 1, 2, 3 }, d => reported.Add(d.recipeID));
-        Assert.True(fetcher.Awaitingdata);
+        Assert.True(fetcher.AwaitingData);
         Assert.Null(fetcher.GetRecipeLeaderboardData(1));
         Frames(2);
-        Assert.False(fetcher.Awaitingdata);
+        Assert.False(fetcher.AwaitingData);
         Assert.Equal(new[] { 1, 1, 2, 2 }, reported.OrderBy(x => x));
         Assert.Equal((1000, 800, 300), Scores(fetcher.GetRecipeLeaderboardData(1)));
         Assert.Equal((50, 0, 0), Scores(fetcher.GetRecipeLeaderboardData(2)));
@@ -449,7 +449,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
         fetcher.FetchRecipesLeaderBoardData(new List<int> { 3 }); // refused, so nothing is awaited
         new RecipeLeaderboardDataFetcher().FetchRecipesLeaderBoardData(new List<int> { 1 });
         Frames(2);
-        Assert.False(fetcher.Awaitingdata);
+        Assert.False(fetcher.AwaitingData);
         Assert.Null(fetcher.GetRecipeLeaderboardData(1));
     }
 
@@ -463,7 +463,7 @@ public class StandsLightsTests : KitchenTest, IDisposable
         fetcher.FetchRecipesLeaderBoardData(new List<int> { 1, 2 }, d => reports++);
         Frames(2);
         Assert.Equal(4, reports);
-        Assert.False(fetcher.Awaitingdata);
+        Assert.False(fetcher.AwaitingData);
         Assert.Equal((1000, 800, 300), Scores(fetcher.GetRecipeLeaderboardData(1)));
     }
 }

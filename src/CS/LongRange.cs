@@ -1,5 +1,5 @@
 /*
- * Perk that lengthens the kitchen's reach by PerksConstants.LongRangeMultipler.
+ * Perk that lengthens the kitchen's reach by PerksConstants.LongRangeMultiplier.
  */
 namespace CS
 {
